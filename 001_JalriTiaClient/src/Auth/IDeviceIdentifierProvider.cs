@@ -1,0 +1,6 @@
+namespace JalriTia.Client.Auth;
+
+public interface IDeviceIdentifierProvider
+{
+    Task<string> GetOrCreateDeviceIdentifierAsync();
+}

@@ -1,0 +1,6 @@
+namespace JalriTia.Client.Configuration;
+
+public interface IApiBaseUrlAccessor
+{
+    string ApiBaseUrl { get; }
+}

@@ -1,0 +1,6 @@
+namespace JalriTia.Client.Content;
+
+public interface IDeviceVaultKeyProvider
+{
+    Task<byte[]> GetOrCreateKeyAsync();
+}

@@ -1,0 +1,8 @@
+namespace JalriTia.Client.Content;
+
+public enum OfflineTier
+{
+    Serialized,
+
+    Standalone,
+}

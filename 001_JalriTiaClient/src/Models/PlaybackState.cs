@@ -1,0 +1,9 @@
+namespace JalriTia.Client.Models;
+
+public enum PlaybackState
+{
+    Stopped,
+    Playing,
+    Paused,
+    Buffering,
+}

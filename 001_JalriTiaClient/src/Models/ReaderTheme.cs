@@ -1,0 +1,9 @@
+namespace JalriTia.Client.Models;
+
+public enum ReaderTheme
+{
+    Light,
+    Parchment,
+    Dark,
+    Custom,
+}

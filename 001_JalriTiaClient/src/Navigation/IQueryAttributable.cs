@@ -1,0 +1,6 @@
+namespace JalriTia.Client.Navigation;
+
+public interface IQueryAttributable
+{
+    void ApplyQueryAttributes(IDictionary<string, object> query);
+}

@@ -1,0 +1,8 @@
+namespace JalriTia.Client.Platform;
+
+public interface IDeviceInfoProvider
+{
+    string Platform { get; }
+
+    string DeviceDetail { get; }
+}

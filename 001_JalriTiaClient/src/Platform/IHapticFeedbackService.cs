@@ -1,0 +1,6 @@
+namespace JalriTia.Client.Platform;
+
+public interface IHapticFeedbackService
+{
+    void Perform();
+}

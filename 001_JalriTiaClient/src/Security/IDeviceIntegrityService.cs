@@ -1,0 +1,6 @@
+namespace JalriTia.Client.Security;
+
+public interface IDeviceIntegrityService
+{
+    bool IsCompromised();
+}

@@ -1,0 +1,10 @@
+namespace JalriTia.Client.Security;
+
+public interface IScreenProtectionService
+{
+    event Action? ScreenCaptureDetected;
+
+    void Enable();
+
+    void Disable();
+}

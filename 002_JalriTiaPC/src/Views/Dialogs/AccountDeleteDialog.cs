@@ -1,0 +1,9 @@
+using Avalonia.Controls;
+
+namespace JalriTia.PC.Views.Dialogs {
+    public partial class AccountDeleteDialog : Window {
+        public AccountDeleteDialog() {
+            InitializeComponent();
+        }
+    }
+}

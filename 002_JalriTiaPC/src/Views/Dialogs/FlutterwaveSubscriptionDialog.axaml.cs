@@ -1,0 +1,12 @@
+using JalriTia.PC.ViewModels.HomeShell.Modals;
+using Avalonia.Controls;
+
+namespace JalriTia.PC.Views.Dialogs;
+
+public partial class FlutterwaveSubscriptionDialog : Window
+{
+    public FlutterwaveSubscriptionDialog()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,7 @@
+using Avalonia.Controls;
+
+namespace JalriTia.PC.Views;
+
+public partial class ExploreView : UserControl
+{
+}

@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Dtos.SubscriptionDtos
+{
+    public class AdminApplySubscriptionResponseDto : BaseResponseDto<AdminApplySubscriptionResultVm>
+    {
+        #region Constructors
+        public AdminApplySubscriptionResponseDto() : base() { }
+        #endregion
+    }
+}

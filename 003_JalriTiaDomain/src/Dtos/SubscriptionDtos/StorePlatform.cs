@@ -1,0 +1,7 @@
+namespace JalriTia.Domain.Dtos.SubscriptionDtos;
+
+public enum StorePlatform
+{
+    GooglePlay,
+    MicrosoftStore
+}

@@ -1,0 +1,11 @@
+using JalriTia.Domain.Models.BaseModels;
+
+namespace JalriTia.Domain.Dtos.SupportDtos
+{
+    public class AssignSupportTicketResponseDto : BaseResponseDto<StringPayload>
+    {
+        #region Constructor
+        public AssignSupportTicketResponseDto() : base() { }
+        #endregion
+    }
+}

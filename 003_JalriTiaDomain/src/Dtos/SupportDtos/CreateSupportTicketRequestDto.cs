@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Dtos.SupportDtos
+{
+    public class CreateSupportTicketRequestDto : BaseRequestDto<CreateSupportTicketViewModel>
+    {
+        #region Constructor
+        public CreateSupportTicketRequestDto() : base() { }
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Dtos.SupportDtos
+{
+    public class UpdateSupportTicketStatusRequestDto : BaseRequestDto<UpdateSupportTicketStatusViewModel>
+    {
+        #region Constructor
+        public UpdateSupportTicketStatusRequestDto() : base() { }
+        #endregion
+    }
+}

@@ -1,0 +1,6 @@
+namespace JalriTia.Domain.Dtos.TermsDtos
+{
+    public class GetPrivacyGateStatusViewModel
+    {
+    }
+}

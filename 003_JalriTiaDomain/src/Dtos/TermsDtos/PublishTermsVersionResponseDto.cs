@@ -1,0 +1,11 @@
+using JalriTia.Domain.Models.BaseModels;
+
+namespace JalriTia.Domain.Dtos.TermsDtos
+{
+    public class PublishTermsVersionResponseDto : BaseResponseDto<IDPayload>
+    {
+        #region Constructors
+        public PublishTermsVersionResponseDto() : base() { }
+        #endregion
+    }
+}

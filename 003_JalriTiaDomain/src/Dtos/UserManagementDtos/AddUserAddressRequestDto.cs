@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class AddUserAddressRequestDto : BaseRequestDto<AddUserAddressViewModel>
+    {
+        #region Constructors
+        public AddUserAddressRequestDto() : base() { }
+        #endregion
+    }
+}

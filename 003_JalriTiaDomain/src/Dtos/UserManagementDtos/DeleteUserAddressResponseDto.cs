@@ -1,0 +1,11 @@
+using JalriTia.Domain.Models.BaseModels;
+
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class DeleteUserAddressResponseDto : BaseResponseDto<StringPayload>
+    {
+        #region Constructors
+        public DeleteUserAddressResponseDto() : base() { }
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class GetMyProfileRequestDto : BaseRequestDto<UserByIdViewModel>
+    {
+        #region Constructor
+        public GetMyProfileRequestDto() : base() { }
+        #endregion
+    }
+}

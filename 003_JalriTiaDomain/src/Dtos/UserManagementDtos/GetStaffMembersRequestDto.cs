@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class GetStaffMembersRequestDto : BaseRequestDto<UserByIdViewModel>
+    {
+        #region Constructor
+        public GetStaffMembersRequestDto() : base() { }
+        #endregion
+    }
+}

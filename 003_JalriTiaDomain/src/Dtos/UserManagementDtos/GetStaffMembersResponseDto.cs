@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class GetStaffMembersResponseDto : BaseResponseDto<List<StaffMemberVm>>
+    {
+        #region Constructor
+        public GetStaffMembersResponseDto() : base() { }
+        #endregion
+    }
+}

@@ -1,0 +1,11 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class GetUserAvatarRequestDto : BaseRequestDto<GetUserAvatarViewModel>
+    {
+        #region Constructors
+        public GetUserAvatarRequestDto() : base() { }
+        #endregion
+    }
+}

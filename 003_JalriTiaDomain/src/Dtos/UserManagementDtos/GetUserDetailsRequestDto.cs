@@ -1,0 +1,14 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class GetUserDetailsRequestDto : BaseRequestDto<UserByIdViewModel>
+    {
+        #region Constructor
+        public GetUserDetailsRequestDto() : base()
+        {
+
+        }
+
+
+        #endregion
+    }
+}

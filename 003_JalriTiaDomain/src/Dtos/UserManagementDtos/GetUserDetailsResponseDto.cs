@@ -1,0 +1,14 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class GetUserDetailsResponseDto : BaseResponseDto<UserDetailsViewModel>
+    {
+        #region Constructor
+        public GetUserDetailsResponseDto() : base()
+        {
+
+        }
+        #endregion
+
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class GetUserRolesRequestDto : BaseRequestDto<UserByIdViewModel>
+    {
+        #region Constructor
+        public GetUserRolesRequestDto() : base() { }
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class ListMyAddressesRequestDto : BaseRequestDto<UserByIdViewModel>
+    {
+        #region Constructors
+        public ListMyAddressesRequestDto() : base() { }
+        #endregion
+    }
+}

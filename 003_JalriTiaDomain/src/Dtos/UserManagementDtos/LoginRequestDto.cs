@@ -1,0 +1,12 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class LoginRequestDto : BaseRequestDto<LoginViewModel>
+    {
+        #region Constructor
+        public LoginRequestDto() : base() 
+        { 
+
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,14 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class LoginResponseDto : BaseResponseDto<TokenPairVm>
+    {
+        #region Constructor
+        public LoginResponseDto() : base()
+        {
+
+        }
+        #endregion
+
+
+    }
+}

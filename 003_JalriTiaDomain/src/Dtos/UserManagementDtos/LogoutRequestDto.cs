@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class LogoutRequestDto : BaseRequestDto<LogoutViewModel>
+    {
+        #region Constructor
+        public LogoutRequestDto() : base() { }
+        #endregion
+    }
+}

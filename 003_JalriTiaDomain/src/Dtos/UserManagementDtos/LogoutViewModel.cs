@@ -1,0 +1,7 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class LogoutViewModel
+    {
+        public long SessionId { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class RecoverAccountViaKycRequestDto : BaseRequestDto<RecoverAccountViaKycViewModel>
+    {
+        #region Constructor
+        public RecoverAccountViaKycRequestDto() : base() { }
+        #endregion
+    }
+}

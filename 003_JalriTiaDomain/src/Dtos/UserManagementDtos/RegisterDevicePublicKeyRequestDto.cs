@@ -1,0 +1,11 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class RegisterDevicePublicKeyRequestDto : BaseRequestDto<RegisterDevicePublicKeyViewModel>
+    {
+        #region Constructor
+        public RegisterDevicePublicKeyRequestDto() : base()
+        {
+        }
+        #endregion
+    }
+}

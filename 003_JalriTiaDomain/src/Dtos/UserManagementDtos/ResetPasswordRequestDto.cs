@@ -1,0 +1,14 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class ResetPasswordRequestDto : BaseRequestDto<ResetPasswordViewModel>
+    {
+        #region Constructor
+        public ResetPasswordRequestDto() : base()
+        {
+
+        }
+        #endregion
+
+
+    }
+}

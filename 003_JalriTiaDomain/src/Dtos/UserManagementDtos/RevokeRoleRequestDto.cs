@@ -1,0 +1,11 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class RevokeRoleRequestDto : BaseRequestDto<RevokeRoleViewModel>
+    {
+        #region Constructor
+        public RevokeRoleRequestDto() : base()
+        {
+        }
+        #endregion
+    }
+}

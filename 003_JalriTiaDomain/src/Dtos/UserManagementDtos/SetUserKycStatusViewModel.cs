@@ -1,0 +1,13 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class SetUserKycStatusViewModel
+    {
+        [Required]
+        public long TargetUserId { get; set; }
+
+        [Required]
+        public bool IsVerified { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using JalriTia.Domain.Models.BaseModels;
+
+namespace JalriTia.Domain.Dtos.UserManagementDtos
+{
+    public class UploadAvatarResponseDto : BaseResponseDto<StringPayload>
+    {
+        #region Constructors
+        public UploadAvatarResponseDto() : base() { }
+        #endregion
+    }
+}

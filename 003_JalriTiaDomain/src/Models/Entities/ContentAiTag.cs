@@ -1,0 +1,8 @@
+namespace JalriTia.Domain.Models.Entities;
+
+public enum ContentAiTag
+{
+    Human,
+    AiAssisted,
+    AiGenerated
+}

@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Models.Entities;
+
+public enum ContinuityFlagStatus
+{
+    Open,
+    Acknowledged,
+    Ignored,
+    Resolved
+}

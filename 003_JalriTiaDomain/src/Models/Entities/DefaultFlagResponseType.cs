@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Models.Entities;
+
+public enum DefaultFlagResponseType
+{
+    None,
+    TempBlock,
+    Ban,
+    MandateKyc
+}

@@ -1,0 +1,8 @@
+namespace JalriTia.Domain.Models.Entities;
+
+public enum DisclosedToBusinessType
+{
+    Press,
+    Transport,
+    Publisher
+}

@@ -1,0 +1,10 @@
+namespace JalriTia.Domain.Models.Entities;
+
+public enum EditionFormat
+{
+    Serialized,
+    Standalone,
+    BookSet,
+    Comic,
+    Audiobook
+}

@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Models.Entities;
+
+public enum EntitlementSource
+{
+    Coin,
+    Money,
+    Gift,
+    Grant
+}

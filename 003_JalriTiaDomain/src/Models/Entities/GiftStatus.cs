@@ -1,0 +1,8 @@
+namespace JalriTia.Domain.Models.Entities;
+
+public enum GiftStatus
+{
+    Pending,
+    Completed,
+    Cancelled
+}

@@ -1,0 +1,3 @@
+namespace JalriTia.Domain.Models.Entities;
+
+public enum IsbnRequestStatus { AwaitingPayment, Paid, Waived, SubmittedToAgency, Issued, Rejected }

@@ -1,0 +1,9 @@
+namespace JalriTia.Domain.Models.Entities;
+
+public enum IsbnSource
+{
+    AuthorSupplied,
+    PurchasedFromPool,
+    MilestoneAssigned,
+    PlatformBrokered
+}

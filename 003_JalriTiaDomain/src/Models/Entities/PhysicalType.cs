@@ -1,0 +1,7 @@
+namespace JalriTia.Domain.Models.Entities;
+
+public enum PhysicalType
+{
+    Paperback,
+    Hardcover
+}

@@ -1,0 +1,8 @@
+namespace JalriTia.Domain.Models.Entities;
+
+public enum TitleClaimStatus
+{
+    Pending,
+    Approved,
+    Rejected
+}
