@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
-namespace JalriTia.Domain.Dtos.CommentDtos
+namespace JalriTia.Domain.Dtos.ContentDtos
 {
     public class PostCommentRequestDto : BaseRequestDto<PostCommentViewModel> { }
     public class PostCommentResponseDto : BaseResponseDto<CommentVm> { }

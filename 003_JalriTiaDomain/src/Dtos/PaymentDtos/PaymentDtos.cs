@@ -105,6 +105,7 @@ public class InitiateBookPurchaseResultVm
 {
     public string CheckoutUrl { get; set; } = string.Empty;
     public string TxRef { get; set; } = string.Empty;
+    public bool AlreadyGranted { get; set; }
 }
 
 public class InitiateCartCheckoutResultVm

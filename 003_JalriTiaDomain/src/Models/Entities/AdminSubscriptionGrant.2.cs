@@ -1,4 +1,4 @@
-namespace JalriTia.Domain.Models.Entities;
+namespace JalriTia.Domain.Models.Enums;
 
 public enum AdminSubscriptionGrantStatus
 {

@@ -5,5 +5,6 @@ public enum ImageContentCategory
     General,
     Suggestive,
     Sexual,
-    Violent
+    Violent,
+    Unscanned
 }

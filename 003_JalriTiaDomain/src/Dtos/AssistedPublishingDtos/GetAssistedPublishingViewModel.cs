@@ -1,0 +1,3 @@
+namespace JalriTia.Domain.Dtos.AssistedPublishingDtos;
+
+public class GetAssistedPublishingViewModel;

@@ -1,0 +1,3 @@
+namespace JalriTia.Domain.Dtos.AuditDtos;
+
+public class AuditLogPageVm;

@@ -1,0 +1,3 @@
+namespace JalriTia.Domain.Dtos.CartDtos;
+
+public class CartItemVm;

@@ -1,0 +1,3 @@
+namespace JalriTia.Domain.Dtos.ContentDtos;
+
+public class AddIsbnPoolEntriesViewModel;

@@ -1,0 +1,3 @@
+namespace JalriTia.Domain.Dtos.MarketplaceDtos;
+
+public class SubmitReviewViewModel;

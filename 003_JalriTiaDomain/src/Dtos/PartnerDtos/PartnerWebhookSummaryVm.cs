@@ -1,0 +1,3 @@
+namespace JalriTia.Domain.Dtos.PartnerDtos;
+
+public class PartnerWebhookSummaryVm;

@@ -1,0 +1,3 @@
+namespace JalriTia.Domain.Dtos.PayoutDtos;
+
+public class PayoutResultVm;

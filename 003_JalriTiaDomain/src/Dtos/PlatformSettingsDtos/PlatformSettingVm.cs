@@ -1,0 +1,3 @@
+namespace JalriTia.Domain.Dtos.PlatformSettingsDtos;
+
+public class PlatformSettingVm;

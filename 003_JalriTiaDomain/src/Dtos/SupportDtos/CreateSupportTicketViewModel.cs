@@ -1,0 +1,3 @@
+namespace JalriTia.Domain.Dtos.SupportDtos;
+
+public class CreateSupportTicketViewModel;

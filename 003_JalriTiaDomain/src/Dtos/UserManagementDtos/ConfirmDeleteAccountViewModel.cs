@@ -1,0 +1,7 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos;
+
+public class ConfirmDeleteAccountViewModel
+{
+    public string Code { get; set; } = string.Empty;
+    public int UserId { get; set; }
+}

@@ -1,0 +1,3 @@
+namespace JalriTia.Domain.Dtos.UserManagementDtos;
+
+public class DashboardRecentOrderVm;

@@ -1,0 +1,3 @@
+namespace JalriTia.Domain.Models.BaseModels;
+
+public class ADB2CUserContext;

@@ -1,0 +1,3 @@
+namespace JalriTia.Domain.Models.Entities;
+
+public class Role;

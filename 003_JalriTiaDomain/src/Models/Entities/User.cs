@@ -1,0 +1,6 @@
+namespace JalriTia.Domain.Models.Entities;
+
+public class User
+{
+    public long Id { get; set; }
+}
