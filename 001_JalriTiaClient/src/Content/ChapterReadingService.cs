@@ -372,7 +372,7 @@ namespace JalriTia.Client.Content
                 var downloaded = format switch
                 {
                     EditionFormat.Comic => await DownloadComicForOfflineAsync(chapter.ChapterId),
-                    EditionFormat.AudioBook => await DownloadAudioForOfflineAsync(chapter.ChapterId),
+                    EditionFormat.Audiobook => await DownloadAudioForOfflineAsync(chapter.ChapterId),
                     _ => await DownloadForOfflineAsync(chapter.ChapterId)
                 };
 

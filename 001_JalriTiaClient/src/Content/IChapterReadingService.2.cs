@@ -32,7 +32,7 @@ public interface IChapterReadingService
 
     /// <summary>
     /// Fetches every chapter of an edition and caches it for offline reading, reporting
-    /// (done, total) to <paramref name="progress"/>. Returns (succeeded, total).
+    /// (done, total) to <paramref name="progress"/>. Returns (succeeded, failed).
     /// </summary>
-    Task<(int Succeeded, int Total)> DownloadWholeBookForOfflineAsync(long editionId, EditionFormat format, IProgress<(int Done, int Total)>? progress = null);
+    Task<(int Succeeded, int Failed)> DownloadWholeBookForOfflineAsync(long editionId, EditionFormat format, IProgress<(int Done, int Total)>? progress = null);
 }

@@ -12,24 +12,24 @@ public interface IWalletService
 
     /// <summary>
     /// Verifies a native store coin purchase against the backend.
-    /// Returns (Success, CoinsCredited, SubscriptionExpiresAtUtc ISO string).
+    /// Returns (Success, CoinsCredited, ErrorMessage).
     /// </summary>
-    Task<(bool Success, int CoinsCredited, string? SubscriptionExpiresAtUtc)> VerifyStoreCoinPurchaseAsync(string productId, string purchaseToken);
+    Task<(bool Success, int CoinsCredited, string? ErrorMessage)> VerifyStoreCoinPurchaseAsync(string productId, string purchaseToken);
 
     /// <summary>
     /// Unlocks a single chapter by spending the member's coin balance. Returns the coins
-    /// debited, the remaining balance and a message.
+    /// spent, the remaining balance and an error message on failure.
     /// </summary>
-    Task<(bool Success, int CoinsDebited, int NewBalance, string Message)> UnlockChapterWithCoinsAsync(long chapterId);
+    Task<(bool Success, int CoinsSpent, int NewBalance, string? ErrorMessage)> UnlockChapterWithCoinsAsync(long chapterId);
 
     /// <summary>
     /// Bulk-unlocks the chapters of <paramref name="editionId"/>, or just
-    /// <paramref name="chapterIds"/> when given. Returns the number unlocked, the coins debited,
-    /// and the remaining balance.
+    /// <paramref name="chapterIds"/> when given. Returns the number unlocked, the coins spent,
+    /// the remaining balance and an error message on failure.
     /// </summary>
-    Task<(bool Success, int ChaptersUnlocked, int CoinsDebited, int NewBalance, string Message)> BulkUnlockChaptersWithCoinsAsync(long editionId, List<long>? chapterIds = null);
+    Task<(bool Success, int ChaptersUnlocked, int CoinsSpent, int NewBalance, string? ErrorMessage)> BulkUnlockChaptersWithCoinsAsync(long editionId, List<long>? chapterIds = null);
 
     Task<string?> GetPaymentStatusAsync(string txRef);
 
-    Task<(List<TransactionVm> Items, bool HasMore)> ListTransactionsAsync(int page, int pageSize);
+    Task<(List<TransactionVm>? Items, bool HasNext)> ListTransactionsAsync(int page, int pageSize);
 }

@@ -8,6 +8,6 @@ public interface IWatermarkService
 
     string EmbedInvisibleSignature(string pageText, AuthSession session);
 
-    /// <summary>Extracts the embedded (deviceId, readerId) fingerprint from a copied string, or null if none.</summary>
-    (long DeviceId, long ReaderId)? TryExtractInvisibleSignature(string text);
+    /// <summary>Extracts the embedded (userId, sessionId) fingerprint from a copied string, or null if none.</summary>
+    (long UserId, long SessionId)? TryExtractInvisibleSignature(string text);
 }

@@ -124,7 +124,7 @@ public partial class AuthorViewModel : BaseViewModel, IQueryAttributable
 
             // AuthorUserId is already on the profile envelope (the author's own UserId); no
             // need to query by author *name* for the same value.
-            var titles = await _api.ListTitlesAsync(page: 1, pageSize: 24, authorUserId: Author.UserId);
+            var titles = await _api.ListTitlesAsync(page: 1, pageSize: 24, genreId: null, authorUserId: Author.UserId);
             // Cleared before the result check, so a failed title request leaves an empty list
             // rather than an earlier author's titles.
             Titles.Clear();

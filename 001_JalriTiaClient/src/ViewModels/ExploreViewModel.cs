@@ -110,7 +110,7 @@ public partial class ExploreViewModel : BaseViewModel
         {
             var accessToken = await _authSession.GetValidAccessTokenAsync();
 
-            var newReleasesTask = _api.ListTitlesAsync(1, SectionTake);
+            var newReleasesTask = _api.ListTitlesAsync(1, SectionTake, null);
             var oldClassicsTask = _api.GetDiscoveryTitlesAsync("OldClassics", 0, SectionTake, accessToken);
             var hotNowTask = _api.GetDiscoveryTitlesAsync("Popular", HotWindowDays, SectionTake, accessToken);
             var growingGenresTask = _api.GetGrowingGenresAsync(SectionTake, accessToken);
@@ -310,7 +310,7 @@ public partial class ExploreViewModel : BaseViewModel
                 page: _currentPage,
                 pageSize: PageSize,
                 genreId: SelectedGenre?.Id,
-                query: SearchText,
+                searchText: SearchText,
                 sortBy: sortBy);
 
             if (resp.ResponseCode != "00" || resp.Response is null)

@@ -192,7 +192,7 @@ public partial class ProfileViewModel : BaseViewModel
 
         try
         {
-            var picked = await _filePicker.PickPhotosAsync(maxCount: 1);
+            var picked = await _filePicker.PickPhotosAsync(selectionLimit: 1);
             var photo = picked.FirstOrDefault();
             if (photo == null)
             {

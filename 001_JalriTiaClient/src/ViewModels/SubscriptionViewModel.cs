@@ -328,10 +328,10 @@ public partial class SubscriptionViewModel : BaseViewModel
                     return;
                 }
 
-                // The store is inferred from the product id: these two ids are verified as App
+                // The store is inferred from the product id: these two ids are verified as Microsoft
                 // Store purchases, and any other id as Google Play with the offer's base plan.
                 var store = offer.ProductId is "arsubscription.monthly" or "arsubscription.yearly"
-                    ? StorePlatform.AppleAppStore
+                    ? StorePlatform.MicrosoftStore
                     : StorePlatform.GooglePlay;
 
                 var response = await _api.VerifyStorePurchaseAsync(new VerifyStorePurchaseViewModel
@@ -400,13 +400,13 @@ public partial class SubscriptionViewModel : BaseViewModel
                     if (purchase.IsSubscription)
                     {
                         var store = purchase.ProductId is "arsubscription.monthly" or "arsubscription.yearly"
-                            ? StorePlatform.AppleAppStore
+                            ? StorePlatform.MicrosoftStore
                             : StorePlatform.GooglePlay;
 
-                        // App Store receipts are verified once with no base plan. Google Play
+                        // Microsoft Store receipts are verified once with no base plan. Google Play
                         // receipts are tried with "monthly" and then "yearly", stopping at the
                         // first that verifies, so each subscription adds at most one to the count.
-                        foreach (var basePlanId in store == StorePlatform.AppleAppStore
+                        foreach (var basePlanId in store == StorePlatform.MicrosoftStore
                             ? new string?[] { null }
                             : new string?[] { "monthly", "yearly" })
                         {
@@ -428,8 +428,8 @@ public partial class SubscriptionViewModel : BaseViewModel
                     else
                     {
                         // Purchases that are not subscriptions are treated as coin packs and
-                        // verified through the wallet service. The second tuple value is ignored.
-                        var (success, _) = await _wallet.VerifyStoreCoinPurchaseAsync(purchase.ProductId, purchase.Receipt!);
+                        // verified through the wallet service. The other tuple values are ignored.
+                        var (success, _, _) = await _wallet.VerifyStoreCoinPurchaseAsync(purchase.ProductId, purchase.Receipt!);
                         if (success)
                         {
                             restoredCount++;
