@@ -44,6 +44,7 @@ public class App : Application
         if (ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
         {
             _services = BuildServiceProvider();
+            JalriTia.PC.Services.Diagnostics.DiagnosticReportWriter.WriteStartupReport(Program.LogPath, _services.GetRequiredService<AppSetting>());
             Log.Information("Avalonia application framework initialization completed.");
             _services.GetRequiredService<IThemeService>().ApplyPersistedTheme();
 
@@ -54,7 +55,7 @@ public class App : Application
         base.OnFrameworkInitializationCompleted();
     }
 
-    IServiceProvider BuildServiceProvider()
+    internal IServiceProvider BuildServiceProvider()
     {
         IConfiguration configuration = new ConfigurationBuilder()
             .SetBasePath(AppContext.BaseDirectory)
@@ -65,6 +66,7 @@ public class App : Application
         AppSetting appSetting = appSettingGeneratorService.Generate();
 
         ServiceCollection services = [];
+        services.AddLogging(logging => logging.AddSerilog());
         services.AddSingleton(appSetting);
         services.AddSingleton<IAppSettingGeneratorService>(appSettingGeneratorService);
         services.AddSingleton<IApiBaseUrlAccessor>(appSetting);
@@ -125,6 +127,7 @@ public class App : Application
         services.AddSingleton<AvaloniaNavigationService>();
         services.AddSingleton<INavigationService>(sp => sp.GetRequiredService<AvaloniaNavigationService>());
         services.AddSingleton<IUrlLauncherService, AvaloniaUrlLauncherService>();
+        services.AddSingleton<IShareService, AvaloniaShareService>();
         services.AddSingleton<IHapticFeedbackService, AvaloniaHapticFeedbackService>();
         services.AddSingleton<IMainThreadDispatcher, AvaloniaMainThreadDispatcher>();
         services.AddSingleton<IPreferencesStore>(_ => new AvaloniaPreferencesStore(appRoot));

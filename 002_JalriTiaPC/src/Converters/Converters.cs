@@ -1,3 +1,4 @@
+using Avalonia;
 using System.Collections.Generic;
 using System.Globalization;
 using JalriTia.Client.Models;
@@ -57,7 +58,7 @@ public class ReaderThemeToBackgroundBrushConverter : IMultiValueConverter
     /// <summary>Theme → background colour. Sepia gets a warm parchment; Dark a near-black; Light an off-white.</summary>
     internal static Color ResolveThemeBackground(ReaderTheme theme) => theme switch
     {
-        ReaderTheme.Sepia => Color.Parse("#F1E7D0"),
+        ReaderTheme.Parchment => Color.Parse("#F1E7D0"),
         ReaderTheme.Dark  => Color.Parse("#121212"),
         _                 => Color.Parse("#FCF9F8"), // Light + Custom fallback
     };
@@ -98,7 +99,7 @@ public class ReaderThemeToTextColorConverter : IMultiValueConverter
 
         return new SolidColorBrush(theme switch
         {
-            ReaderTheme.Sepia => Color.Parse("#3B2F1E"),
+            ReaderTheme.Parchment => Color.Parse("#3B2F1E"),
             ReaderTheme.Dark  => Color.Parse("#E6E6E6"),
             _                 => Color.Parse("#1F1F1F"),
         }, opacity: 1.0);

@@ -115,7 +115,7 @@ public partial class AudiobookPlayerView : UserControl
             _mediaPlayer.Stopped += (_, _) =>
                 Avalonia.Threading.Dispatcher.UIThread.Post(() => _viewModel?.OnPlaybackStateChanged(JalriTia.Client.Models.PlaybackState.Stopped));
             _mediaPlayer.Buffering += (_, _) =>
-                Avalonia.Threading.Dispatcher.UIThread.Post(() => _viewModel?.OnPlaybackStateChanged(JalriTia.Client.Models.PlaybackState.Loading));
+                Avalonia.Threading.Dispatcher.UIThread.Post(() => _viewModel?.OnPlaybackStateChanged(JalriTia.Client.Models.PlaybackState.Buffering));
             // A new chapter starts playing only if advancing changes AudioSourceUri, which
             // OnViewModelPropertyChanged watches.
             _mediaPlayer.EndReached += (_, _) =>

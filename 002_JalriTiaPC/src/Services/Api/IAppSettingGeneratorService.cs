@@ -1,0 +1,6 @@
+namespace JalriTia.PC.Services.Api;
+
+public interface IAppSettingGeneratorService
+{
+    AppSetting Generate();
+}
