@@ -1,7 +1,7 @@
 /*
  * Stands in for the hosting of two outside services: the JalriTia backend REST API (plain HTTP on
  * ApiPort) and the Azure AD B2C sign-in authority (HTTPS on AuthorityPort). Both run in one process
- * on 127.0.0.1 and share one in-memory StubStore.
+ * on 127.0.0.1 and share one in-memory StubStore; both listeners serve every route.
  *
  * How the project is laid out (read this before adding endpoints):
  * - StubServer (this file) builds the web app: the two listeners, the shared services (StubStore,
