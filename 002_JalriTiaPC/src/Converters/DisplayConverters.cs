@@ -26,3 +26,51 @@ public class BoolToPlayPauseGlyphConverter : IValueConverter
     public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
         => throw new NotSupportedException();
 }
+
+/// <summary>True for a non-zero count; shows a list's section when it has items.</summary>
+public class NonZeroToBoolConverter : IValueConverter
+{
+    public static readonly NonZeroToBoolConverter Instance = new();
+
+    public object Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
+        => value is int count && count != 0;
+
+    public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
+        => throw new NotSupportedException();
+}
+
+/// <summary>True for a zero count; shows a list's empty notice.</summary>
+public class ZeroToBoolConverter : IValueConverter
+{
+    public static readonly ZeroToBoolConverter Instance = new();
+
+    public object Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
+        => value is int count && count == 0;
+
+    public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
+        => throw new NotSupportedException();
+}
+
+/// <summary>The title text printed on a cover placeholder, in the shared cover-art layout.</summary>
+public class TitleWrappedTextConverter : IValueConverter
+{
+    public static readonly TitleWrappedTextConverter Instance = new();
+
+    public object Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
+        => JalriTia.Client.Content.BookCoverArt.WrapTitle(value as string);
+
+    public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
+        => throw new NotSupportedException();
+}
+
+/// <summary>The title id for CoverImageLoader.TitleId, or 0 (no request) when the title has no cover.</summary>
+public class TitleCoverIdConverter : IValueConverter
+{
+    public static readonly TitleCoverIdConverter Instance = new();
+
+    public object Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
+        => value is JalriTia.Domain.Dtos.ContentDtos.TitleSummaryVm { HasCoverImage: true } title ? title.Id : 0L;
+
+    public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
+        => throw new NotSupportedException();
+}
