@@ -20,7 +20,7 @@ public partial class DiscoverView : UserControl
         };
 
         var header = new Button();
-        header.Bind(ContentControl.ContentProperty, new Binding("Title"));
+        header.Bind(ContentControl.ContentProperty, new Binding("Name"));
         header.FontWeight = FontWeight.Bold;
         header.HorizontalAlignment = HorizontalAlignment.Left;
         header.Padding = new Thickness(0, 0, 0, 0);
@@ -28,7 +28,7 @@ public partial class DiscoverView : UserControl
         header.BorderThickness = new Thickness(0, 0, 0, 0);
         header.Bind(TemplatedControl.ForegroundProperty, header.GetResourceObservable("TextPrimaryBrush"));
         header.Bind(Button.CommandProperty, CreateSelectGenreCommandBinding());
-        header.Bind(Button.CommandParameterProperty, new Binding("Genre"));
+        header.Bind(Button.CommandParameterProperty, new Binding("Parent"));
         panel.Children.Add(header);
 
         var genres = new ItemsControl();
@@ -55,9 +55,10 @@ public partial class DiscoverView : UserControl
 
     private static Binding CreateSelectGenreCommandBinding()
     {
+        // The page's own view model: a name lookup (ElementName) finds no name scope in a code-built template.
         return new Binding("DataContext.SelectGenreCommand")
         {
-            ElementName = "GenreGroupsPanelList"
+            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(DiscoverView) }
         };
     }
 }

@@ -55,7 +55,7 @@ public partial class DiscoverView : UserControl
 
     private static Control CreateHeader()
     {
-        var header = new Grid { ColumnDefinitions = new ColumnDefinitions("*,Auto") };
+        var header = new Grid { ColumnDefinitions = new ColumnDefinitions("*,Auto,Auto") };
         Grid.SetRow(header, 0);
 
         var title = new TextBlock
@@ -68,8 +68,15 @@ public partial class DiscoverView : UserControl
         SetDynamicResource(title, TextBlock.ForegroundProperty, "TextPrimaryBrush");
         header.Children.Add(title);
 
+        var unread = new TextBlock { Margin = new Thickness(0, 0, 12, 0), VerticalAlignment = VerticalAlignment.Center };
+        Grid.SetColumn(unread, 1);
+        unread.Bind(TextBlock.TextProperty, new Binding("UnreadNotificationCount") { StringFormat = "● {0} unread" });
+        unread.Bind(Visual.IsVisibleProperty, new Binding("HasUnreadNotifications"));
+        SetDynamicResource(unread, TextBlock.ForegroundProperty, "AccentBrush");
+        header.Children.Add(unread);
+
         var refresh = new Button { Content = "Refresh" };
-        Grid.SetColumn(refresh, 1);
+        Grid.SetColumn(refresh, 2);
         refresh.Bind(Button.CommandProperty, new Binding("RefreshCommand"));
         header.Children.Add(refresh);
 
@@ -95,7 +102,7 @@ public partial class DiscoverView : UserControl
             CornerRadius = new CornerRadius(14),
             Padding = new Thickness(12, 6)
         };
-        all.Bind(Button.CommandProperty, new Binding("SelectAllGenresCommand"));
+        all.Bind(Button.CommandProperty, new Binding("ClearGenreFilterCommand"));
         chips.Children.Add(all);
 
         var genreGroups = new ItemsControl
@@ -114,7 +121,7 @@ public partial class DiscoverView : UserControl
             BorderThickness = new Thickness(0),
             FontWeight = FontWeight.SemiBold
         };
-        allGenres.Bind(Button.CommandProperty, new Binding("OpenGenresPanelCommand"));
+        allGenres.Bind(Button.CommandProperty, new Binding("OpenGenreSheetCommand"));
         SetDynamicResource(allGenres, TemplatedControl.ForegroundProperty, "AccentBrush");
         chips.Children.Add(allGenres);
 
@@ -147,15 +154,16 @@ public partial class DiscoverView : UserControl
             HorizontalAlignment = HorizontalAlignment.Left
         };
         loadMore.Bind(Button.CommandProperty, new Binding("LoadMoreCommand"));
-        loadMore.Bind(Visual.IsVisibleProperty, new Binding("HasMore"));
+        loadMore.Bind(Visual.IsVisibleProperty, new Binding("HasMorePages"));
         content.Children.Add(loadMore);
 
-        content.Children.Add(CreateShelf("MOST POPULAR BOOKS", "PopularBooks", shelfTitleCardTemplate, BuildPopularBooksItemsPanel));
-        content.Children.Add(CreateShelf("MOST VIEWED BOOKS", "MostViewedBooks", shelfTitleCardTemplate, BuildMostViewedBooksItemsPanel));
-        content.Children.Add(CreateShelf("MOST DISCUSSED BOOKS", "MostDiscussedBooks", shelfTitleCardTemplate, BuildMostDiscussedBooksItemsPanel));
-        content.Children.Add(CreateShelf("MOST POPULAR AUTHORS", "PopularAuthors", shelfAuthorCardTemplate, BuildPopularAuthorsItemsPanel));
+        content.Children.Add(CreateShelf("MOST POPULAR BOOKS", "MostPopularTitles", shelfTitleCardTemplate, BuildPopularBooksItemsPanel));
+        content.Children.Add(CreateShelf("MOST VIEWED BOOKS", "MostViewedTitles", shelfTitleCardTemplate, BuildMostViewedBooksItemsPanel));
+        content.Children.Add(CreateShelf("MOST DISCUSSED BOOKS", "MostCommentedTitles", shelfTitleCardTemplate, BuildMostDiscussedBooksItemsPanel));
+        content.Children.Add(CreateShelf("MOST POPULAR AUTHORS", "MostPopularAuthors", shelfAuthorCardTemplate, BuildPopularAuthorsItemsPanel));
+        content.Children.Add(CreateShelf("MOST VIEWED AUTHORS", "MostViewedAuthors", shelfAuthorCardTemplate, BuildMostViewedAuthorsItemsPanel));
 
-        var discussedAuthors = CreateShelf("MOST DISCUSSED AUTHORS", "MostDiscussedAuthors", shelfAuthorCardTemplate, BuildMostDiscussedAuthorsItemsPanel);
+        var discussedAuthors = CreateShelf("MOST DISCUSSED AUTHORS", "MostCommentedAuthors", shelfAuthorCardTemplate, BuildMostDiscussedAuthorsItemsPanel);
         discussedAuthors.Margin = new Thickness(0, 0, 0, 20);
         content.Children.Add(discussedAuthors);
 
@@ -218,9 +226,9 @@ public partial class DiscoverView : UserControl
     private static Control CreateEmptyGenreNotice()
     {
         var notice = new Grid();
-        notice.Bind(Visual.IsVisibleProperty, new Binding("ShowEmptyGenreNotice"));
+        notice.Bind(Visual.IsVisibleProperty, new Binding("IsEmptyGenreResultVisible"));
 
-        notice.Children.Add(CreateScrimButton("DismissEmptyGenreNoticeCommand"));
+        notice.Children.Add(CreateScrimButton("CloseEmptyGenreResultCommand"));
 
         var tile = new Border
         {
@@ -266,7 +274,7 @@ public partial class DiscoverView : UserControl
             Padding = new Thickness(20, 8),
             Margin = new Thickness(0, 6, 0, 0)
         };
-        ok.Bind(Button.CommandProperty, new Binding("DismissEmptyGenreNoticeCommand"));
+        ok.Bind(Button.CommandProperty, new Binding("CloseEmptyGenreResultCommand"));
         SetDynamicResource(ok, TemplatedControl.BackgroundProperty, "AccentBrush");
         stack.Children.Add(ok);
 
@@ -276,9 +284,9 @@ public partial class DiscoverView : UserControl
     private Control CreateGenresPanel(NameScope nameScope)
     {
         var panel = new Grid();
-        panel.Bind(Visual.IsVisibleProperty, new Binding("IsGenresPanelOpen"));
+        panel.Bind(Visual.IsVisibleProperty, new Binding("IsGenreSheetOpen"));
 
-        panel.Children.Add(CreateScrimButton("CloseGenresPanelCommand"));
+        panel.Children.Add(CreateScrimButton("CloseGenreSheetCommand"));
 
         var drawer = new Border
         {
@@ -300,7 +308,7 @@ public partial class DiscoverView : UserControl
         };
         scroll.Content = stack;
 
-        var header = new Grid { ColumnDefinitions = new ColumnDefinitions("*,Auto") };
+        var header = new Grid { ColumnDefinitions = new ColumnDefinitions("*,Auto,Auto") };
         stack.Children.Add(header);
 
         var title = new TextBlock
@@ -315,7 +323,7 @@ public partial class DiscoverView : UserControl
 
         var close = new Button { Content = "Close" };
         Grid.SetColumn(close, 1);
-        close.Bind(Button.CommandProperty, new Binding("CloseGenresPanelCommand"));
+        close.Bind(Button.CommandProperty, new Binding("CloseGenreSheetCommand"));
         header.Children.Add(close);
 
         var search = new TextBox { PlaceholderText = "Search genres…" };
@@ -327,11 +335,11 @@ public partial class DiscoverView : UserControl
             Content = "All genres",
             HorizontalAlignment = HorizontalAlignment.Left
         };
-        allGenres.Bind(Button.CommandProperty, new Binding("SelectAllGenresCommand"));
+        allGenres.Bind(Button.CommandProperty, new Binding("ClearGenreFilterCommand"));
         stack.Children.Add(allGenres);
 
         var trending = new StackPanel { Spacing = 8 };
-        trending.Bind(Visual.IsVisibleProperty, new Binding("TrendingGenres.Count") { Converter = NonZeroToBoolConverter.Instance });
+        trending.Bind(Visual.IsVisibleProperty, new Binding("PopularGenres.Count") { Converter = NonZeroToBoolConverter.Instance });
         stack.Children.Add(trending);
 
         trending.Children.Add(CreateSectionHeader("TRENDING"));
@@ -341,13 +349,13 @@ public partial class DiscoverView : UserControl
             ItemsPanel = new FuncTemplate<Panel>(BuildTrendingGenresItemsPanel),
             ItemTemplate = new FuncDataTemplate<GenreVm>((genre, _) => BuildTrendingGenreChip(genre))
         };
-        trendingGenres.Bind(ItemsControl.ItemsSourceProperty, new Binding("TrendingGenres"));
+        trendingGenres.Bind(ItemsControl.ItemsSourceProperty, new Binding("PopularGenres"));
         trending.Children.Add(trendingGenres);
 
         var genreGroupsPanelList = new ItemsControl
         {
             Name = "GenreGroupsPanelList",
-            ItemTemplate = new FuncDataTemplate<GenreGroupItem>((group, _) => BuildGenreGroup(group))
+            ItemTemplate = new FuncDataTemplate<GenreGroupItem>((_, _) => BuildGenreGroup())
         };
         nameScope.Register("GenreGroupsPanelList", genreGroupsPanelList);
         genreGroupsPanelList.Bind(ItemsControl.ItemsSourceProperty, new Binding("GenreGroups"));

@@ -72,7 +72,7 @@ public partial class ExploreView : UserControl
             CornerRadius = new CornerRadius(14),
             Padding = new Thickness(12, 6, 12, 6)
         };
-        allButton.Bind(Button.CommandProperty, new Binding("ClearGenreCommand"));
+        allButton.Bind(Button.CommandProperty, new Binding("ClearGenreFilterCommand"));
         genreChips.Children.Add(allButton);
 
         var genreGroups = new ItemsControl
@@ -91,7 +91,7 @@ public partial class ExploreView : UserControl
             BorderThickness = new Thickness(0),
             FontWeight = FontWeight.SemiBold
         };
-        allGenresButton.Bind(Button.CommandProperty, new Binding("OpenGenresPanelCommand"));
+        allGenresButton.Bind(Button.CommandProperty, new Binding("OpenGenreSheetCommand"));
         BindResource(allGenresButton, TemplatedControl.ForegroundProperty, "AccentBrush");
         genreChips.Children.Add(allGenresButton);
         filterPanel.Children.Add(genreChips);
@@ -116,7 +116,7 @@ public partial class ExploreView : UserControl
             ItemTemplate = titleCardTemplate,
             ItemsPanel = CreateTitleGridItemsPanel()
         };
-        titles.Bind(ItemsControl.ItemsSourceProperty, new Binding("Titles"));
+        titles.Bind(ItemsControl.ItemsSourceProperty, new Binding("Results"));
         sections.Children.Add(titles);
 
         var loadMoreButton = new Button
@@ -125,16 +125,16 @@ public partial class ExploreView : UserControl
             HorizontalAlignment = HorizontalAlignment.Left
         };
         loadMoreButton.Bind(Button.CommandProperty, new Binding("LoadMoreCommand"));
-        loadMoreButton.Bind(Visual.IsVisibleProperty, new Binding("HasMoreTitles"));
+        loadMoreButton.Bind(Visual.IsVisibleProperty, new Binding("HasMorePages"));
         sections.Children.Add(loadMoreButton);
 
         var shelves = new StackPanel { Spacing = 20 };
-        shelves.Bind(Visual.IsVisibleProperty, new Binding("ShowShelves"));
+        shelves.Bind(Visual.IsVisibleProperty, new Binding("IsBrowsing"));
         shelves.Children.Add(CreateTitleShelf("NEW RELEASES", "NewReleases", shelfTitleCardTemplate));
         shelves.Children.Add(CreateTitleShelf("HOT RIGHT NOW", "HotRightNow", shelfTitleCardTemplate));
         shelves.Children.Add(CreateTitleShelf("OLD CLASSICS", "OldClassics", shelfTitleCardTemplate));
         shelves.Children.Add(CreateTitleShelf("SIMILAR TO YOUR LAST READ", "SimilarToLastRead", shelfTitleCardTemplate));
-        shelves.Children.Add(CreateTitleShelf("BECAUSE YOU READ A LOT OF THIS GENRE", "BecauseYouReadGenre", shelfTitleCardTemplate));
+        shelves.Children.Add(CreateTitleShelf("BECAUSE YOU READ A LOT OF THIS GENRE", "RelatedTitles", shelfTitleCardTemplate));
         shelves.Children.Add(CreateGenreShelf("GENRES YOU HAVEN'T TRIED", "UntriedGenres", shelfGenreChipTemplate));
         var growingGenres = CreateGenreShelf("GROWING GENRES", "GrowingGenres", shelfGenreChipTemplate);
         growingGenres.Margin = new Thickness(0, 0, 0, 20);
@@ -154,13 +154,13 @@ public partial class ExploreView : UserControl
             }
         };
         BindResource(loadingOverlay, Border.BackgroundProperty, "OverlayScrimBrush");
-        loadingOverlay.Bind(Visual.IsVisibleProperty, new Binding("IsLoading"));
+        loadingOverlay.Bind(Visual.IsVisibleProperty, new Binding("IsBusy"));
         contentArea.Children.Add(loadingOverlay);
 
         // Notice for a genre without books
         var emptyGenreNotice = new Grid();
-        emptyGenreNotice.Bind(Visual.IsVisibleProperty, new Binding("ShowEmptyGenreNotice"));
-        emptyGenreNotice.Children.Add(CreateScrimButton("DismissEmptyGenreNoticeCommand"));
+        emptyGenreNotice.Bind(Visual.IsVisibleProperty, new Binding("IsEmptyGenreResultVisible"));
+        emptyGenreNotice.Children.Add(CreateScrimButton("CloseEmptyGenreResultCommand"));
 
         var noticeTile = new Border
         {
@@ -204,7 +204,7 @@ public partial class ExploreView : UserControl
             Padding = new Thickness(20, 8, 20, 8),
             Margin = new Thickness(0, 6, 0, 0)
         };
-        okButton.Bind(Button.CommandProperty, new Binding("DismissEmptyGenreNoticeCommand"));
+        okButton.Bind(Button.CommandProperty, new Binding("CloseEmptyGenreResultCommand"));
         BindResource(okButton, TemplatedControl.BackgroundProperty, "AccentBrush");
         noticeContent.Children.Add(okButton);
 
@@ -214,8 +214,8 @@ public partial class ExploreView : UserControl
 
         // Genres side panel
         var genresPanel = new Grid();
-        genresPanel.Bind(Visual.IsVisibleProperty, new Binding("IsGenresPanelOpen"));
-        genresPanel.Children.Add(CreateScrimButton("CloseGenresPanelCommand"));
+        genresPanel.Bind(Visual.IsVisibleProperty, new Binding("IsGenreSheetOpen"));
+        genresPanel.Children.Add(CreateScrimButton("CloseGenreSheetCommand"));
 
         var genresDrawer = new Border
         {
@@ -246,7 +246,7 @@ public partial class ExploreView : UserControl
 
         var closeButton = new Button { Content = "Close" };
         Grid.SetColumn(closeButton, 1);
-        closeButton.Bind(Button.CommandProperty, new Binding("CloseGenresPanelCommand"));
+        closeButton.Bind(Button.CommandProperty, new Binding("CloseGenreSheetCommand"));
         drawerHeader.Children.Add(closeButton);
         drawerContent.Children.Add(drawerHeader);
 
@@ -259,11 +259,11 @@ public partial class ExploreView : UserControl
             Content = "All genres",
             HorizontalAlignment = HorizontalAlignment.Left
         };
-        drawerAllGenresButton.Bind(Button.CommandProperty, new Binding("ClearGenreCommand"));
+        drawerAllGenresButton.Bind(Button.CommandProperty, new Binding("ClearGenreFilterCommand"));
         drawerContent.Children.Add(drawerAllGenresButton);
 
         var trendingSection = new StackPanel { Spacing = 8 };
-        trendingSection.Bind(Visual.IsVisibleProperty, new Binding("TrendingGenres.Count") { Converter = NonZeroToBoolConverter.Instance });
+        trendingSection.Bind(Visual.IsVisibleProperty, new Binding("PopularGenres.Count") { Converter = NonZeroToBoolConverter.Instance });
         trendingSection.Children.Add(CreateSectionHeader("TRENDING"));
 
         var trendingGenres = new ItemsControl
@@ -271,7 +271,7 @@ public partial class ExploreView : UserControl
             ItemsPanel = CreateTrendingGenresItemsPanel(),
             ItemTemplate = CreateTrendingGenreTemplate()
         };
-        trendingGenres.Bind(ItemsControl.ItemsSourceProperty, new Binding("TrendingGenres"));
+        trendingGenres.Bind(ItemsControl.ItemsSourceProperty, new Binding("PopularGenres"));
         trendingSection.Children.Add(trendingGenres);
         drawerContent.Children.Add(trendingSection);
 
