@@ -53,6 +53,7 @@ public partial class ReaderView : UserControl
             if (_viewModel.IsReviewSheetOpen && TopLevel.GetTopLevel(this) is Window window)
             {
                 _reviewDialog = new ReaderReviewDialog { DataContext = _viewModel };
+                _reviewDialog.Closed += (_, _) => { _reviewDialog = null; _viewModel.IsReviewSheetOpen = false; };
                 _reviewDialog.ShowDialog(window);
             }
             else
