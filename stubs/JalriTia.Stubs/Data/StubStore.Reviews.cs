@@ -8,11 +8,11 @@ public partial class StubStore
 {
     public List<StubTitleReview> TitleReviews { get; set; } = [];
 
-    /// <summary>The mean rating of the title's reviews, to two places; 0 without reviews.</summary>
-    public decimal RatingAvg(long titleId)
+    /// <summary>The mean rating of the title's reviews, to two places; 0 without reviews (StubStore.Catalog.cs RatingAvg).</summary>
+    partial void ReadRatingAvg(long titleId, ref decimal ratingAvg)
     {
         var ratings = TitleReviews.Where(r => r.TitleId == titleId).Select(r => r.Rating).ToList();
-        return ratings.Count == 0 ? 0 : Math.Round((decimal)ratings.Sum() / ratings.Count, 2);
+        ratingAvg = ratings.Count == 0 ? 0 : Math.Round((decimal)ratings.Sum() / ratings.Count, 2);
     }
 }
 
