@@ -1,0 +1,48 @@
+using Xunit;
+using JalriTia.Client.ViewModels;
+using JalriTia.Domain.Models.Entities;
+using JalriTia.Tests.Reader;
+
+namespace JalriTia.Tests.Library;
+
+/// <summary>Notifications (J24): listed, opened at their title and marked read.</summary>
+public class NotificationsTests
+{
+    [Fact]
+    public async Task AReaderOpensANotificationAtItsTitleAndMarksTheRestRead()
+    {
+        await using var reader = await ReaderHarness.StartAsync("ngozi_reads");
+        reader.Store.AddNotification(reader.UserId, NotificationType.CommentReply, 1003, "tunde_writes replied to your comment");
+        reader.Store.AddNotification(reader.UserId, NotificationType.NewChapterPublished, 1008, "New in Harmattan Letters: chapter 2");
+        var notifications = new NotificationsViewModel(reader.Stubs.Api, reader.Device.Auth, reader.Navigation);
+        var token = reader.Device.Auth.CurrentSession!.AccessToken;
+
+        await notifications.LoadNotificationsCommand.ExecuteAsync(null);
+        Assert.Equal([(1008L, "NewChapterPublished", "Harmattan Letters", false), (1003L, "CommentReply", "The Salt Road", false)],
+            notifications.Notifications.Select(n => (n.ChapterId, n.Type, n.MediaTitle, n.IsRead)));
+
+        await notifications.OpenNotificationCommand.ExecuteAsync(notifications.Notifications[1]);
+        Assert.Equal(("titledetail", "the-salt-road"), (reader.Navigation.Visits[^1].Route, reader.Navigation.Visits[^1].Parameters!["slug"]));
+        Assert.True(notifications.Notifications[1].IsRead);
+        Assert.Equal(1, (await reader.Stubs.Api.GetUnreadNotificationCountAsync(token)).Response.Count);
+
+        await notifications.MarkAllReadCommand.ExecuteAsync(null);
+        Assert.All(notifications.Notifications, n => Assert.True(n.IsRead));
+        Assert.Equal(0, (await reader.Stubs.Api.GetUnreadNotificationCountAsync(token)).Response.Count);
+    }
+
+    [Fact]
+    public async Task AnotherUsersNotificationIsNeitherListedNorMarkedRead()
+    {
+        await using var reader = await ReaderHarness.StartAsync("chidi_reads");
+        var ngozis = reader.Store.AddNotification(1, NotificationType.NewChapterPublished, 1008, "New in Harmattan Letters: chapter 2");
+        var notifications = new NotificationsViewModel(reader.Stubs.Api, reader.Device.Auth, reader.Navigation);
+
+        await notifications.LoadNotificationsCommand.ExecuteAsync(null);
+        var answer = await reader.Stubs.Api.MarkNotificationReadAsync(ngozis.Id, reader.Device.Auth.CurrentSession!.AccessToken);
+
+        Assert.Empty(notifications.Notifications);
+        Assert.NotEqual("00", answer.ResponseCode);
+        Assert.False(ngozis.IsRead);
+    }
+}
