@@ -41,7 +41,8 @@ public class LocalLibraryStore : ILocalLibraryStore
         {
             var entries = await LoadAsync();
             var index = entries.FindIndex(e => e.ChapterId == entry.ChapterId);
-            entry.LastTouchedAtUtc = DateTime.UtcNow;
+            if (entry.LastTouchedAtUtc == default)
+                entry.LastTouchedAtUtc = DateTime.UtcNow;
             if (index >= 0)
                 entries[index] = entry;
             else
