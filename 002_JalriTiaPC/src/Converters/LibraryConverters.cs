@@ -51,11 +51,11 @@ public class NotificationTypeGlyphConverter : IValueConverter
 
     public object Convert(object? value, Type targetType, object? parameter, CultureInfo culture) => (value as string) switch
     {
-        "NewChapterPublished" => "📖",
+        "NewChapterPublished" => "¶",
         "CommentReply" => "↩",
-        "NewCommentOnYourChapter" => "💬",
+        "NewCommentOnYourChapter" => "✎",
         "ChapterFlagged" => "⚑",
-        _ => "🔔",
+        _ => "•",
     };
 
     public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
