@@ -1,0 +1,17 @@
+/*
+ * Part of the backend API stand-in: the titles each reader keeps on their wishlist (shared/jobs.md
+ * §4.1 WishlistItem).
+ */
+namespace JalriTia.Stubs;
+
+public partial class StubStore
+{
+    public List<StubWishlistItem> WishlistItems { get; set; } = [];
+}
+
+public class StubWishlistItem
+{
+    public long UserId { get; set; }
+    public long TitleId { get; set; }
+    public DateTime CreatedAt { get; set; }
+}
