@@ -5,10 +5,6 @@ using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.Media;
 using JalriTia.Client.ViewModels;
-using JalriTia.Domain.Auth;
-using JalriTia.Domain.Exceptions;
-using JalriTia.PC.Infrastructure;
-using JalriTia.PC.State;
 using JalriTia.PC.Views.Dialogs;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Extensions.DependencyInjection;
@@ -58,6 +54,7 @@ public partial class TitleDetailView : UserControl
                 {
                     DataContext = _viewModel
                 };
+                _purchaseDialog.Closed += (_, _) => _viewModel?.ClosePurchaseSheetCommand.Execute(null);
                 _purchaseDialog.ShowDialog(window);
             }
             else
@@ -68,13 +65,18 @@ public partial class TitleDetailView : UserControl
         }
         else if (e.PropertyName == nameof(TitleDetailViewModel.IsResultOpen))
         {
-            if (_viewModel.IsResultOpen && TopLevel.GetTopLevel(this) is Window window)
+            if (_viewModel.IsResultOpen)
             {
-                _resultDialog = new PurchaseResultDialog
+                // Raised again on each change of result state: the dialog already open shows the new state.
+                if (_resultDialog is null && TopLevel.GetTopLevel(this) is Window window)
                 {
-                    DataContext = _viewModel
-                };
-                _resultDialog.ShowDialog(window);
+                    _resultDialog = new PurchaseResultDialog
+                    {
+                        DataContext = _viewModel
+                    };
+                    _resultDialog.Closed += (_, _) => _viewModel?.CloseResultCommand.Execute(null);
+                    _resultDialog.ShowDialog(window);
+                }
             }
             else
             {
@@ -90,6 +92,7 @@ public partial class TitleDetailView : UserControl
                 {
                     DataContext = _viewModel
                 };
+                _reviewDialog.Closed += (_, _) => _viewModel?.CloseReviewSheetCommand.Execute(null);
                 _reviewDialog.ShowDialog(window);
             }
             else
@@ -106,6 +109,7 @@ public partial class TitleDetailView : UserControl
                 {
                     DataContext = _viewModel
                 };
+                _editionChaptersDialog.Closed += (_, _) => _viewModel?.CloseEditionChapterSheetCommand.Execute(null);
                 _editionChaptersDialog.ShowDialog(window);
             }
             else
