@@ -4,18 +4,6 @@ using JalriTia.Domain.Dtos.ContentDtos;
 
 namespace JalriTia.PC.Converters;
 
-/// <summary>True for a count of zero; shows the plain description when there are no formatted paragraphs.</summary>
-public class ZeroToBoolConverter : IValueConverter
-{
-    public static readonly ZeroToBoolConverter Instance = new();
-
-    public object Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
-        => value is int count && count == 0;
-
-    public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
-        => throw new NotSupportedException();
-}
-
 /// <summary>The synopsis height: unlimited when expanded, a few lines otherwise.</summary>
 public class BoolToClampHeightConverter : IValueConverter
 {

@@ -40,7 +40,7 @@ public class TitleDetailTests
     [Fact]
     public async Task StartReadingResumesAtTheNewestProgressOfTheEdition()
     {
-        await using var page = await OpenAsync("the-salt-road");
+        await using var page = await OpenAsync("the-salt-road", progress: [(1001, "2025-03-03T21:00:00Z"), (1003, "2025-03-04T20:30:00Z"), (1043, "2025-03-05T08:00:00Z")]);
 
         await page.ViewModel.StartReadingCommand.ExecuteAsync(null);
 
@@ -80,7 +80,7 @@ public class TitleDetailTests
         await vm.ToggleWishlistCommand.ExecuteAsync(null);
         var wishlist = (await page.Stubs.Api.GetMyWishlistAsync(page.Device.Auth.CurrentSession!.AccessToken)).Response!;
         Assert.True(vm.IsWishlisted);
-        Assert.Equal(["orbit-of-small-things", "the-ninth-lantern"], wishlist.Select(t => t.Slug));
+        Assert.Equal(["orbit-of-small-things"], wishlist.Select(t => t.Slug));
 
         await vm.ToggleWishlistCommand.ExecuteAsync(null);
 
@@ -130,7 +130,7 @@ public class TitleDetailTests
         Assert.True(vm.IsReviewSheetOpen);
         Assert.Equal("Pick a star rating first.", vm.ReviewErrorMessage);
         lock (page.Stubs.Server.Store.Gate)
-            Assert.DoesNotContain(page.Stubs.Server.Store.Reviews, r => r.UserId == page.UserId);
+            Assert.DoesNotContain(page.Stubs.Server.Store.TitleReviews, r => r.UserId == page.UserId);
     }
 
     [Fact]

@@ -4,6 +4,7 @@ using JalriTia.Client.Navigation;
 using JalriTia.Client.Platform;
 using JalriTia.Client.Purchases;
 using JalriTia.Client.ViewModels;
+using JalriTia.Stubs;
 using JalriTia.Tests.Stubs;
 
 namespace JalriTia.Tests.TitleDetail;
@@ -35,11 +36,15 @@ public sealed class TitlePage : IAsyncDisposable
     public TitleDetailViewModel ViewModel { get; }
     public long UserId => Device.Auth.CurrentSession!.UserId;
 
-    public static async Task<TitlePage> OpenAsync(string slug, string userName = "ngozi_reads")
+    /// <summary>Opens the page signed in as the user, who has read the given chapters at the given times.</summary>
+    public static async Task<TitlePage> OpenAsync(string slug, string userName = "ngozi_reads", (long ChapterId, string At)[]? progress = null)
     {
         var stubs = await RunningStubs.StartAsync();
         var device = stubs.NewDevice(userName);
         await device.Auth.SignInAsync();
+        lock (stubs.Server.Store.Gate)
+            foreach (var (chapterId, at) in progress ?? [])
+                stubs.Server.Store.ReadingProgress.Add(new StubReadingProgress { UserId = device.Auth.CurrentSession!.UserId, ChapterId = chapterId, LastTouchedAtUtc = DateTime.Parse(at).ToUniversalTime() });
         var page = new TitlePage(stubs, device);
         page.ViewModel.ApplyQueryAttributes(new Dictionary<string, object> { ["slug"] = slug });
         await Until(() => !page.ViewModel.IsBusy);
