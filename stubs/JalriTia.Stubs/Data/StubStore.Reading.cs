@@ -13,12 +13,6 @@ public partial class StubStore
     public List<StubReadingProgress> ReadingProgress { get; set; } = [];
     public List<StubContentLock> ContentLocks { get; set; } = [];
 
-    partial void CountReadingProgress(long titleId, DateTime since, DateTime until, ref int count)
-    {
-        var chapterIds = ChapterIdsOfTitle(titleId);
-        count += ReadingProgress.Count(p => chapterIds.Contains(p.ChapterId) && p.LastTouchedAtUtc >= since && p.LastTouchedAtUtc < until);
-    }
-
     /// <summary>The ids of every chapter in the title's editions.</summary>
     public HashSet<long> ChapterIdsOfTitle(long titleId)
     {
