@@ -5,9 +5,14 @@
  *   their AI price; refused when the balance is below it, else debited and the access extended;
  * - POST VerifyStorePurchase {store, subscriptionId, purchaseToken, basePlanId}: a receipt the app-store
  *   stand-in holds as paid and unused extends Reader access by the product's or base plan's period;
- * - GET GetReaderPricing, GET GetAiPricing: the configured coin prices (StubStore.SubscriptionPricing).
+ * - GET GetReaderPricing, GET GetAiPricing: the configured coin prices (StubStore.SubscriptionPricing);
+ * - POST api/Payments/InitiateReaderSubscription {currency, tier, plan}: a pending payment of the Reader
+ *   plan's coin price in naira (₦1 a coin) on the checkout gateway stand-in (PaymentEndpoints.cs);
+ *   completing it extends Reader access by the plan's days.
  */
+using JalriTia.Domain.Constants;
 using JalriTia.Domain.Constants.Statics;
+using JalriTia.Domain.Dtos.PaymentDtos;
 using JalriTia.Domain.Dtos.SubscriptionDtos;
 
 namespace JalriTia.Stubs;
@@ -90,6 +95,25 @@ public class SubscriptionEndpoints : IEndpointGroup
                     Tier = "Reader", AccessUntil = store.ExtendAccess(caller.UserId, "Reader", days.Value, "Store"),
                 });
             }
+        });
+
+        routes.MapPost("api/Payments/InitiateReaderSubscription", (InitiateReaderSubscriptionViewModel body, Caller caller, HttpRequest request, StubStore store) =>
+        {
+            if (!SupportedCurrencies.All.Any(c => c.Code == body.Currency))
+                return Reply.Fail($"The currency {body.Currency} is not supported");
+            if (body.Tier != "Reader")
+                return Reply.Fail($"The {body.Tier} subscription is not sold by card checkout");
+            int? price = body.Plan switch { "Monthly" => store.SubscriptionPricing.ReaderMonthlyCoins, "Yearly" => store.SubscriptionPricing.ReaderYearlyCoins, _ => null };
+            if (price is null)
+                return Reply.Fail("Pick the Monthly or the Yearly plan");
+            var payment = new StubPayment
+            {
+                TxRef = $"JT-{Guid.NewGuid():N}", UserId = caller.UserId, Kind = PaymentKind.ReaderSubscription, Plan = body.Plan,
+                Description = $"Reader subscription, {body.Plan}", Currency = body.Currency, Amount = price.Value, CreatedAt = DateTime.UtcNow,
+            };
+            lock (store.Gate)
+                store.Payments.Add(payment);
+            return Reply.Ok(new InitiateReaderSubscriptionResultVm { TxRef = payment.TxRef, CheckoutUrl = PaymentEndpoints.CheckoutUrl(request, payment) }, "Checkout opened");
         });
 
         subscriptions.MapGet("GetReaderPricing", (Caller caller, StubStore store) =>

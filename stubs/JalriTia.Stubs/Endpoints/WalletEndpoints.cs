@@ -1,10 +1,13 @@
 /*
- * Stands in for the backend's wallet history and coin-purchase endpoints (shared/jobs.md #43, #47):
+ * Stands in for the backend's wallet history and coin-purchase endpoints (shared/jobs.md #43, #46, #47):
  * - GET api/Ledger/ListMyTransactions?page&pageSize: the caller's ledger movements, newest first, paged;
+ * - POST api/Payments/InitiateCoinPurchase {currency, coins}: a pending payment of the coins at ₦1 each
+ *   on the checkout gateway stand-in (PaymentEndpoints.cs); completing it credits them as a CoinPurchase;
  * - POST api/Payments/VerifyStoreCoinPurchase {productId, purchaseToken}: a coin pack of the store
  *   catalogue whose receipt the app-store stand-in holds as paid and unused credits the pack's coins
  *   as a CoinPurchase.
  */
+using JalriTia.Domain.Constants;
 using JalriTia.Domain.Constants.Statics;
 using JalriTia.Domain.Dtos.LedgerDtos;
 using JalriTia.Domain.Dtos.PaymentDtos;
@@ -33,6 +36,22 @@ public class WalletEndpoints : IEndpointGroup
                     Page = page, PageSize = pageSize, TotalCount = mine.Count, TotalPages = totalPages, HasNext = page < totalPages,
                 });
             }
+        });
+
+        routes.MapPost("api/Payments/InitiateCoinPurchase", (InitiateCoinPurchaseViewModel body, Caller caller, HttpRequest request, StubStore store) =>
+        {
+            if (!SupportedCurrencies.All.Any(c => c.Code == body.Currency))
+                return Reply.Fail($"The currency {body.Currency} is not supported");
+            if (body.Coins < 1)
+                return Reply.Fail("Enter how many coins you want to buy");
+            var payment = new StubPayment
+            {
+                TxRef = $"JT-{Guid.NewGuid():N}", UserId = caller.UserId, Kind = PaymentKind.Coins, Coins = body.Coins,
+                Description = $"{body.Coins:N0} JalriTia coins", Currency = body.Currency, Amount = body.Coins, CreatedAt = DateTime.UtcNow,
+            };
+            lock (store.Gate)
+                store.Payments.Add(payment);
+            return Reply.Ok(new InitiateCoinPurchaseResultVm { TxRef = payment.TxRef, CheckoutUrl = PaymentEndpoints.CheckoutUrl(request, payment) }, "Checkout opened");
         });
 
         routes.MapPost("api/Payments/VerifyStoreCoinPurchase", (VerifyStoreCoinPurchaseViewModel body, Caller caller, StubStore store) =>

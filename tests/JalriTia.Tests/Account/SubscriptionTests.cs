@@ -1,10 +1,12 @@
 using Xunit;
 using JalriTia.Domain.Constants.Statics;
 using JalriTia.Client.Purchases;
+using JalriTia.Stubs;
+using JalriTia.Tests.Reader;
 
 namespace JalriTia.Tests.Account;
 
-/// <summary>Subscription status and prices (J30), subscribing with coins (J31) and through the app store (J33) via SubscriptionViewModel.</summary>
+/// <summary>Subscription status and prices (J30), subscribing with coins (J31), by checkout (J32) and through the app store (J33) via SubscriptionViewModel.</summary>
 public class SubscriptionTests
 {
     [Fact]
@@ -50,6 +52,30 @@ public class SubscriptionTests
         await subscription.SubscribeWithCoinsCommand.ExecuteAsync(null);
 
         Assert.Equal((firstEnd.AddDays(30), (int?)40), (subscription.AccessUntil, subscription.WalletBalance));
+    }
+
+    [Fact]
+    public async Task AYearlyCheckoutStaysPendingUntilTestCodePaysAndThenGrantsAYear()
+    {
+        await using var harness = await AccountHarness.StartAsync();
+        var subscription = harness.NewSubscription();
+        await subscription.InitializeAsync();
+        subscription.OpenFlutterwaveSheetCommand.Execute(null);
+        subscription.SelectPlanCommand.Execute("Yearly");
+
+        await subscription.SubscribeViaFlutterwaveCommand.ExecuteAsync(null);
+
+        Assert.Equal((false, true, 1), (subscription.IsFlutterwaveSheetOpen, subscription.IsWaitingConfirmationResult, harness.Urls.Opened.Count));
+        StubPayment payment;
+        lock (harness.Store.Gate)
+            payment = harness.Store.Payments.Single();
+        Assert.Equal((PaymentKind.ReaderSubscription, "Yearly", 15000m, PaymentStatuses.Pending), (payment.Kind, payment.Plan, payment.Amount, payment.Status));
+
+        lock (harness.Store.Gate)
+            harness.Store.CompletePayment(payment);
+        await ReaderHarness.Until(() => subscription.IsCompletedResult && subscription.IsActive);
+
+        Assert.InRange(subscription.AccessUntil!.Value, DateTime.UtcNow.AddDays(364.9), DateTime.UtcNow.AddDays(365));
     }
 
     [Fact]

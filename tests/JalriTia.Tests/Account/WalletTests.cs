@@ -1,9 +1,11 @@
 using Xunit;
+using JalriTia.Client.Models;
 using JalriTia.Stubs;
+using JalriTia.Tests.Reader;
 
 namespace JalriTia.Tests.Account;
 
-/// <summary>The wallet (J27) and its coin purchases in the app store (J29) through WalletViewModel against the stand-ins.</summary>
+/// <summary>The wallet (J27), buying coins by checkout (J28) and in the app store (J29) through WalletViewModel against the stand-ins.</summary>
 public class WalletTests
 {
     [Fact]
@@ -29,6 +31,54 @@ public class WalletTests
 
         Assert.Equal((25, false), (wallet.Transactions.Count, wallet.HasMoreTransactions));
         Assert.Equal(("OgCredit", 60), (wallet.Transactions[^1].TxnType, wallet.Transactions[^1].CoinAmount));
+    }
+
+    [Fact]
+    public async Task BuyingCoinsOpensTheCheckoutWhichWaitsUnpaidUntilTestCodePays()
+    {
+        await using var harness = await AccountHarness.StartAsync();
+        var wallet = harness.NewWallet();
+        await wallet.InitializeAsync();
+        wallet.OpenCoinPurchaseSheetCommand.Execute(null);
+        wallet.CoinAmountInput = 0;
+
+        await wallet.BuyCoinsCommand.ExecuteAsync(null);
+
+        Assert.Equal(("Enter how many coins you want to buy.", true, 0), (wallet.CoinPurchaseErrorMessage, wallet.IsCoinPurchaseSheetOpen, harness.Urls.Opened.Count));
+
+        wallet.SelectQuickAmountCommand.Execute(5000);
+        await wallet.BuyCoinsCommand.ExecuteAsync(null);
+
+        Assert.Equal((false, true), (wallet.IsCoinPurchaseSheetOpen, wallet.IsWaitingConfirmationResult));
+        StubPayment payment;
+        lock (harness.Store.Gate)
+            payment = harness.Store.Payments.Single();
+        Assert.Equal(($"{harness.Stubs.Server.ApiBaseUrl}checkout/{payment.TxRef}", 5000m, "NGN"), (harness.Urls.Opened.Single(), payment.Amount, payment.Currency));
+        await Task.Delay(4500);
+        Assert.True(wallet.IsWaitingConfirmationResult);
+
+        lock (harness.Store.Gate)
+            harness.Store.CompletePayment(payment);
+        await ReaderHarness.Until(() => wallet.IsCompletedResult);
+
+        Assert.Equal((int?)5040, wallet.Balance);
+        Assert.Equal(("CoinPurchase", 5000), (wallet.Transactions[0].TxnType, wallet.Transactions[0].CoinAmount));
+    }
+
+    [Fact]
+    public async Task CancellingOnTheCheckoutPageEndsThePurchaseAsFailed()
+    {
+        await using var harness = await AccountHarness.StartAsync();
+        var wallet = harness.NewWallet();
+        await wallet.InitializeAsync();
+        wallet.OpenCoinPurchaseSheetCommand.Execute(null);
+        await wallet.BuyCoinsCommand.ExecuteAsync(null);
+
+        using var browser = new HttpClient();
+        (await browser.PostAsync(harness.Urls.Opened.Single() + "/cancel", null)).EnsureSuccessStatusCode();
+        await ReaderHarness.Until(() => wallet.ResultState != PurchaseResultState.WaitingConfirmation);
+
+        Assert.Equal((PurchaseResultState.PaymentFailed, (int?)40), (wallet.ResultState, wallet.Balance));
     }
 
     [Fact]
