@@ -1,4 +1,3 @@
-using JalriTia.PC.ViewModels.HomeShell.Modals;
 using Avalonia.Controls;
 
 namespace JalriTia.PC.Views.Dialogs;
