@@ -46,6 +46,7 @@ public partial class SubscriptionView : UserControl
                 if (TopLevel.GetTopLevel(this) is Window parent)
                 {
                     _purchaseDialog = new FlutterwaveSubscriptionDialog { DataContext = _viewModel };
+                    _purchaseDialog.Closed += (_, _) => _viewModel?.IsFlutterwaveSheetOpen = false;
                     _ = _purchaseDialog.ShowDialog(parent);
                     return;
                 }
@@ -64,6 +65,7 @@ public partial class SubscriptionView : UserControl
                 if (TopLevel.GetTopLevel(this) is Window parent)
                 {
                     _resultDialog = new SubscriptionResultDialog { DataContext = _viewModel };
+                    _resultDialog.Closed += (_, _) => _viewModel?.CloseResultCommand.Execute(null);
                     _ = _resultDialog.ShowDialog(parent);
                     return;
                 }

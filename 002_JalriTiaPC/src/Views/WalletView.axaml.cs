@@ -47,6 +47,7 @@ public partial class WalletView : UserControl
                     {
                         DataContext = _viewModel
                     };
+                    _purchaseDialog.Closed += (_, _) => _viewModel?.IsCoinPurchaseSheetOpen = false;
                     _purchaseDialog.ShowDialog(mainWindow);
                     return;
                 }
@@ -66,6 +67,7 @@ public partial class WalletView : UserControl
                     {
                         DataContext = _viewModel
                     };
+                    _resultDialog.Closed += (_, _) => _viewModel?.CloseResultCommand.Execute(null);
                     _resultDialog.ShowDialog(mainWindow);
                     return;
                 }
