@@ -38,6 +38,7 @@ public partial class ProfileView : UserControl
             if (TopLevel.GetTopLevel(this) is Window window)
             {
                 _deleteDialog = new AccountDeleteDialog { DataContext = _viewModel };
+                _deleteDialog.Closed += (_, _) => _viewModel?.IsDeleteAccountSheetOpen = false;
                 _deleteDialog.ShowDialog(window);
                 return;
             }

@@ -1,5 +1,7 @@
+using JalriTia.Client.Configuration;
 using JalriTia.Client.Platform;
 using JalriTia.Client.Purchases;
+using JalriTia.Client.Theming;
 using JalriTia.Client.ViewModels;
 using JalriTia.Stubs;
 using JalriTia.Tests.Reader;
@@ -8,9 +10,10 @@ using JalriTia.Tests.Stubs;
 namespace JalriTia.Tests.Account;
 
 /// <summary>
-/// A signed-in user on the in-process stand-ins with the wallet, subscription and KYC view models
-/// built from the app's own client services as App wires them on Linux (browser checkout on, no app
-/// store); only the platform services (browser, navigation, store) are small stand-ins here.
+/// A signed-in user on the in-process stand-ins with the wallet, subscription, KYC, profile and support
+/// view models built from the app's own client services as App wires them on Linux (browser checkout
+/// on, no app store); only the platform services (browser, navigation, store, file picker, theme,
+/// haptics) are small stand-ins here.
 /// </summary>
 public sealed class AccountHarness : IAsyncDisposable
 {
@@ -45,6 +48,13 @@ public sealed class AccountHarness : IAsyncDisposable
 
     public KycViewModel NewKyc() => new(Stubs.Api, Device.Auth, Navigation);
 
+    /// <summary>The files the user picks next in the file picker.</summary>
+    public Picker Files { get; } = new();
+
+    public ProfileViewModel NewProfile() => new(Stubs.Api, Device.Auth, Wallet, new LightTheme(), Files, new ApiBaseUrl(Stubs.Server.ApiBaseUrl), Navigation, Urls);
+
+    public SupportViewModel NewSupport() => new(Stubs.Api, Device.Auth, Files, new NoHaptics(), Navigation);
+
     /// <summary>Coins given by test code, as a grant in the stand-in's ledger.</summary>
     public void GiveCoins(int coins)
     {
@@ -58,6 +68,30 @@ public sealed class AccountHarness : IAsyncDisposable
     {
         public List<string> Opened { get; } = [];
         public Task OpenAsync(string url) { Opened.Add(url); return Task.CompletedTask; }
+    }
+
+    public sealed class Picker : IFilePickerService
+    {
+        public List<PickedFile> Next { get; } = [];
+        public Task<IReadOnlyList<PickedFile>> PickFilesAsync(FilePickerRequest request) => Task.FromResult<IReadOnlyList<PickedFile>>(Next.ToList());
+        public Task<IReadOnlyList<PickedFile>> PickPhotosAsync(int selectionLimit = 1) => Task.FromResult<IReadOnlyList<PickedFile>>(Next.Take(selectionLimit).ToList());
+    }
+
+    private sealed class LightTheme : IThemeService
+    {
+        public bool IsDarkMode { get; private set; }
+        public void ApplyPersistedTheme() { }
+        public void SetDarkMode(bool isDark) => IsDarkMode = isDark;
+    }
+
+    private sealed record ApiBaseUrl(string Value) : IApiBaseUrlAccessor
+    {
+        string IApiBaseUrlAccessor.ApiBaseUrl => Value;
+    }
+
+    private sealed class NoHaptics : IHapticFeedbackService
+    {
+        public void Perform() { }
     }
 
     /// <summary>The desktop's choice on Linux: browser checkout, no store.</summary>

@@ -1,0 +1,32 @@
+using System.Globalization;
+using Avalonia.Data.Converters;
+
+namespace JalriTia.PC.Converters;
+
+/// <summary>A ticket's status (Open, InProgress, Resolved, Closed) as the chip's short label.</summary>
+public class SupportTicketStatusLabelConverter : IValueConverter
+{
+    public static readonly SupportTicketStatusLabelConverter Instance = new();
+
+    public object Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
+        => value switch
+        {
+            "InProgress" => "In progress",
+            string { Length: > 0 } status => status,
+            _ => "—",
+        };
+
+    public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
+        => throw new NotSupportedException();
+}
+
+/// <summary>True for a count above zero; shows a count only when there is one.</summary>
+public class NonZeroToBoolConverter : IValueConverter
+{
+    public static readonly NonZeroToBoolConverter Instance = new();
+
+    public object Convert(object? value, Type targetType, object? parameter, CultureInfo culture) => value is int count && count != 0;
+
+    public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
+        => throw new NotSupportedException();
+}
