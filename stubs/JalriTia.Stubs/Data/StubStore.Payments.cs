@@ -47,6 +47,16 @@ public partial class StubStore
                 if (!Entitlements.Any(e => e.UserId == payment.UserId && e.EditionId == payment.EditionId && e.ChapterId == null))
                     Entitlements.Add(new StubEntitlement { UserId = payment.UserId, EditionId = payment.EditionId!.Value, AcquiredVia = EntitlementSource.Money, AcquiredAt = payment.EndedAt.Value });
                 break;
+            case PaymentKind.Coins:
+                LedgerTxns.Add(new StubLedgerTxn
+                {
+                    TxnId = NewId(), UserId = payment.UserId, TxnType = "CoinPurchase", CoinAmount = payment.Coins!.Value,
+                    SourceRefs = $"payment:{payment.TxRef}", Description = $"Bought {payment.Coins} coins", CreatedAt = payment.EndedAt.Value,
+                });
+                break;
+            case PaymentKind.ReaderSubscription:
+                ExtendAccess(payment.UserId, "Reader", payment.Plan == "Yearly" ? SubscriptionPricing.ReaderYearlyDays : SubscriptionPricing.ReaderMonthlyDays, "Checkout");
+                break;
         }
     }
 }
