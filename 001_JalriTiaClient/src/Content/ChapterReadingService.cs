@@ -141,7 +141,9 @@ namespace JalriTia.Client.Content
                 await _vault.SaveEncryptedAsync(chapterId, package.EncryptedContent, contentKeyHex, package.ExpiresAt);
                 return package.ExpiresAt;
             }
-            catch (Exception ex)
+            // A device with no offline key store refuses with PlatformNotSupportedException, which
+            // goes on to the caller so the reader sees that refusal's message.
+            catch (Exception ex) when (ex is not PlatformNotSupportedException)
             {
                 Log.Error(ex, "ChapterReadingService.DownloadForOfflineAsync failed for chapter {ChapterId}", chapterId);
                 return null;
@@ -233,7 +235,7 @@ namespace JalriTia.Client.Content
                 await _vault.SaveEncryptedComicAsync(chapterId, package.ComicPages, contentKeyHex, package.ExpiresAt);
                 return package.ExpiresAt;
             }
-            catch (Exception ex)
+            catch (Exception ex) when (ex is not PlatformNotSupportedException)
             {
                 Log.Error(ex, "ChapterReadingService.DownloadComicForOfflineAsync failed for chapter {ChapterId}", chapterId);
                 return null;
@@ -320,7 +322,7 @@ namespace JalriTia.Client.Content
                 await _vault.SaveEncryptedAudioAsync(chapterId, package.EncryptedAudioBytes, package.AudioMimeType ?? "audio/mpeg", contentKeyHex, package.ExpiresAt);
                 return package.ExpiresAt;
             }
-            catch (Exception ex)
+            catch (Exception ex) when (ex is not PlatformNotSupportedException)
             {
                 Log.Error(ex, "ChapterReadingService.DownloadAudioForOfflineAsync failed for chapter {ChapterId}", chapterId);
                 return null;

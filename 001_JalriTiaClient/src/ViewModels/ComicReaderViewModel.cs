@@ -206,7 +206,16 @@ public partial class ComicReaderViewModel : BaseViewModel, IQueryAttributable, I
         {
             // A null expiry means the download failed; otherwise the expiry is stored with the
             // library entry.
-            var offlineExpiresAt = await _chapterReading.DownloadComicForOfflineAsync(ChapterId);
+            DateTime? offlineExpiresAt;
+            try
+            {
+                offlineExpiresAt = await _chapterReading.DownloadComicForOfflineAsync(ChapterId);
+            }
+            catch (PlatformNotSupportedException ex)
+            {
+                ErrorMessage = ex.Message;
+                return;
+            }
 
             if (offlineExpiresAt is null)
             {

@@ -217,7 +217,16 @@ public partial class ReaderViewModel : BaseViewModel, IQueryAttributable, IDispo
     {
         await RunBusyAsync(async () =>
         {
-            var expiresAtUtc = await _chapterReading.DownloadForOfflineAsync(ChapterId);
+            DateTime? expiresAtUtc;
+            try
+            {
+                expiresAtUtc = await _chapterReading.DownloadForOfflineAsync(ChapterId);
+            }
+            catch (PlatformNotSupportedException ex)
+            {
+                ErrorMessage = ex.Message;
+                return;
+            }
 
             if (expiresAtUtc is null)
             {
@@ -458,6 +467,10 @@ public partial class ReaderViewModel : BaseViewModel, IQueryAttributable, IDispo
             {
                 _haptics.Perform();
             }
+        }
+        catch (PlatformNotSupportedException ex)
+        {
+            BulkActionStatusText = ex.Message;
         }
         finally
         {
