@@ -11,14 +11,6 @@ public partial class StubStore
 {
     public List<StubOfflinePackage> OfflinePackages { get; set; } = [];
 
-    /// <summary>The chapter when it, its edition and its title are published; else null.</summary>
-    public StubChapter? FindPublishedChapter(long chapterId)
-    {
-        var chapter = Chapters.FirstOrDefault(c => c.Id == chapterId && c.IsPublished);
-        var edition = chapter is null ? null : Editions.FirstOrDefault(e => e.Id == chapter.EditionId && e.IsPublished);
-        return edition is not null && Titles.Any(t => t.Id == edition.TitleId && t.IsPublished) ? chapter : null;
-    }
-
     /// <summary>An unexpired, unrevoked package of this chapter issued to the user.</summary>
     public bool HasActiveOfflinePackage(long userId, long chapterId)
         => OfflinePackages.Any(p => p.UserId == userId && p.ChapterId == chapterId && p.RevokedAt == null && p.ExpiresAt > DateTime.UtcNow);

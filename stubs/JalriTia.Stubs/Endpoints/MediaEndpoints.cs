@@ -19,8 +19,7 @@ public class MediaEndpoints : IEndpointGroup
         {
             lock (store.Gate)
             {
-                var chapter = store.FindPublishedChapter(chapterId);
-                if (chapter is null)
+                if (store.FindPublishedChapter(chapterId) is not (var chapter, _, _))
                     return Results.NotFound();
                 if (store.IsLocked(chapter, caller.UserId))
                     return Results.StatusCode(StatusCodes.Status403Forbidden);
@@ -38,8 +37,7 @@ public class MediaEndpoints : IEndpointGroup
                 return Results.StatusCode(StatusCodes.Status401Unauthorized);
             lock (store.Gate)
             {
-                var chapter = store.FindPublishedChapter(chapterId);
-                if (chapter is null || store.Editions.First(e => e.Id == chapter.EditionId).Type != BookType.Audiobook)
+                if (store.FindPublishedChapter(chapterId) is not (var chapter, var edition, _) || edition.Type != BookType.Audiobook)
                     return Results.NotFound();
                 if (store.IsLocked(chapter, caller.UserId))
                     return Results.StatusCode(StatusCodes.Status403Forbidden);

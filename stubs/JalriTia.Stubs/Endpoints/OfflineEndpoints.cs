@@ -32,15 +32,13 @@ public class OfflineEndpoints : IEndpointGroup
         {
             lock (store.Gate)
             {
-                var chapter = store.FindPublishedChapter(chapterId);
-                if (chapter is null)
+                if (store.FindPublishedChapter(chapterId) is not (var chapter, var edition, _))
                     return Reply.Fail("Chapter not found", StatusCodes.Status404NotFound);
                 if (store.IsLocked(chapter, caller.UserId))
                     return Reply.Fail("Unlock this chapter before downloading it", StatusCodes.Status403Forbidden);
                 if (caller.Session.DevicePublicKeySpki is not { } spki)
                     return Reply.Fail("This device has no registered key; offline downloads need one");
 
-                var edition = store.Editions.First(e => e.Id == chapter.EditionId);
                 var tier = edition.Group == BookGroup.Serialized ? OfflinePackageTier.Serialized : OfflinePackageTier.Standalone;
                 var contentKey = RandomNumberGenerator.GetBytes(32);
                 using var deviceKey = RSA.Create();

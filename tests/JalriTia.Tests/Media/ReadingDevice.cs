@@ -4,6 +4,7 @@ using JalriTia.Client.Content;
 using JalriTia.Client.Navigation;
 using JalriTia.Client.Purchases;
 using JalriTia.Client.Security;
+using JalriTia.Client.ViewModels;
 using JalriTia.Tests.Stubs;
 
 namespace JalriTia.Tests.Media;
@@ -43,6 +44,21 @@ public sealed class ReadingDevice : IDisposable
     }
 
     public void Dispose() => Root.Delete(recursive: true);
+
+    /// <summary>The query the app passes to a chapter route (ChapterRouteResolver's keys).</summary>
+    public static Dictionary<string, object> ChapterQuery(long chapterId, long titleId, long editionId, int chapterIndex, string format) => new()
+    {
+        ["chapterId"] = chapterId, ["titleId"] = titleId, ["editionId"] = editionId, ["chapterIndex"] = chapterIndex,
+        ["titleName"] = "Title", ["titleSlug"] = "title", ["editionFormat"] = format,
+    };
+
+    /// <summary>Waits for the load a view model started on its own (ApplyQueryAttributes discards its task).</summary>
+    public static async Task SettledAsync(BaseViewModel viewModel)
+    {
+        for (var waited = 0; viewModel.IsBusy && waited < 10_000; waited += 20)
+            await Task.Delay(20, TestContext.Current.CancellationToken);
+        Assert.False(viewModel.IsBusy);
+    }
 
     /// <summary>The device's RSA-2048 identity key and AES-256 vault key, kept in memory.</summary>
     public sealed class InMemoryDeviceKeys : IDeviceIdentityKeyService, IDeviceVaultKeyProvider
