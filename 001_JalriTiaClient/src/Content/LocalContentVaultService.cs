@@ -38,7 +38,8 @@ public class LocalContentVaultService : ILocalContentVaultService
     public async Task<string?> TryDecryptAsync(long chapterId)
     {
         var envelope = await TryLoadEnvelopeAsync<VaultEnvelope>(chapterId);
-        if (envelope is null)
+        // A comic or audio entry of the chapter reads back with no text in it.
+        if (envelope is null || envelope.EncryptedContent.Length == 0)
             return null;
 
         var key = Convert.FromHexString(envelope.ContentKeyHex);

@@ -164,6 +164,7 @@ public partial class AudiobookPlayerViewModel : BaseViewModel, IQueryAttributabl
         IsDownloading = true;
         try
         {
+            ErrorMessage = null;
             var offlineExpiresAt = await _chapterReading.DownloadAudioForOfflineAsync(ChapterId);
             if (offlineExpiresAt is null)
             {
@@ -172,6 +173,10 @@ public partial class AudiobookPlayerViewModel : BaseViewModel, IQueryAttributabl
             }
 
             await _library.MarkDownloadedAsync(ChapterId, offlineExpiresAt);
+        }
+        catch (PlatformNotSupportedException ex)
+        {
+            ErrorMessage = ex.Message;
         }
         finally
         {
@@ -267,6 +272,7 @@ public partial class AudiobookPlayerViewModel : BaseViewModel, IQueryAttributabl
             "audio/mpeg" => ".mp3",
             "audio/mp4" or "audio/aac" or "audio/x-m4a" => ".m4a",
             "audio/ogg" => ".ogg",
+            "audio/wav" or "audio/x-wav" => ".wav",
             _ => ".audio",
         };
         _offlineAudioFile = Path.Combine(_offlineAudioDirectory, $"{ChapterId}-{Guid.NewGuid():N}{extension}");

@@ -1,7 +1,6 @@
 using Xunit;
 using JalriTia.Client.ViewModels;
 using JalriTia.Domain.Models.Entities;
-using JalriTia.Stubs;
 using JalriTia.Tests.Stubs;
 
 namespace JalriTia.Tests.Media;
@@ -12,26 +11,31 @@ namespace JalriTia.Tests.Media;
 /// </summary>
 public class OfflineDownloadTests
 {
-    private static ComicReaderViewModel ComicReader(ReadingDevice app, long chapterId)
+    private static ComicReaderViewModel ComicReader(ReadingDevice app, long chapterId = 0)
         => new(app.Reading, app.Wallet, new ReadingDevice.NoScreenProtection(), app.Library, app.Navigation) { ChapterId = chapterId };
 
     [Fact]
-    public async Task AComicChapterDownloadedInTheReaderIsReadBackFromTheVault()
+    public async Task AComicIssueDownloadedInTheReaderReopensFromTheVaultWithTheServerGone()
     {
-        await using var stubs = await RunningStubs.StartAsync();
+        var stubs = await RunningStubs.StartAsync();
         using var app = await ReadingDevice.SignInAsync(stubs);
-        var reader = ComicReader(app, 1045);
+        var online = ComicReader(app);
+        online.ApplyQueryAttributes(ReadingDevice.ChapterQuery(1045, 16, 119, 1, "Comic"));
+        await ReadingDevice.SettledAsync(online);
+        await online.DownloadOfflineCommand.ExecuteAsync(null);
+        Assert.Null(online.ErrorMessage);
+        var firstPage = online.CurrentPageImageBytes;
+        await stubs.DisposeAsync();
 
-        await reader.DownloadOfflineCommand.ExecuteAsync(null);
+        var offline = ComicReader(app);
+        offline.ApplyQueryAttributes(ReadingDevice.ChapterQuery(1045, 16, 119, 1, "Comic"));
+        await ReadingDevice.SettledAsync(offline);
 
-        Assert.Null(reader.ErrorMessage);
-        Assert.True(reader.IsDownloadedOffline);
-        var page = await app.Reading.GetComicPageAsync(1045, 2);
-        Assert.True(page.ServedFromOfflineCache);
-        StubChapter chapter;
-        lock (stubs.Server.Store.Gate)
-            chapter = stubs.Server.Store.Chapters.Single(c => c.Id == 1045);
-        Assert.Equal(StubStore.PageImage(chapter, chapter.Pages[2]).Bytes, page.ImageBytes);
+        Assert.Equal(("Issue 1: Storm Warning", 1046L, 6), (offline.ChapterTitle, offline.NextChapterId, offline.PageCount));
+        Assert.True(offline.IsDownloadedOffline);
+        Assert.Equal(firstPage, offline.CurrentPageImageBytes);
+        await offline.NextPageCommand.ExecuteAsync(null);
+        Assert.Equal((1, false), (offline.PageIndex, offline.PageLoadFailed));
     }
 
     [Fact]
