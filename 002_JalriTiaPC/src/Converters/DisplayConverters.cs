@@ -15,13 +15,13 @@ public class StringNotEmptyConverter : IValueConverter
         => throw new NotSupportedException();
 }
 
-/// <summary>The play/pause button glyph: pause while playing, play otherwise.</summary>
+/// <summary>The play/pause button glyph: pause while playing, play otherwise (both in the DejaVu fonts the desktop has).</summary>
 public class BoolToPlayPauseGlyphConverter : IValueConverter
 {
     public static readonly BoolToPlayPauseGlyphConverter Instance = new();
 
     public object Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
-        => value is true ? "⏸" : "▶";
+        => value is true ? "❚❚" : "▶";
 
     public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
         => throw new NotSupportedException();
