@@ -4,7 +4,8 @@
  *   the paragraph; threads newest first, their replies oldest first; deleted comments are left out;
  * - POST PostComment {chapterId, parentCommentId?, paragraphIndex?, text}: a thread, or a reply that
  *   joins the parent's thread (and its paragraph); text 1-2000 characters; a paragraph index must be
- *   one of the chapter's paragraphs;
+ *   one of the chapter's paragraphs; a reply notifies the parent's writer (CommentReply) and any comment
+ *   notifies the title's author (NewCommentOnYourChapter), never the poster, nor twice;
  * - GET GetCommentCounts/{chapterId}: open top-level threads per paragraph index;
  * - POST ToggleCommentLike {commentId}: likes or unlikes, gives the new count;
  * - POST DeleteComment {commentId}: by its writer, the title's author, an admin or a moderator.
@@ -13,6 +14,7 @@
  */
 using JalriTia.Domain.Dtos.ContentDtos;
 using JalriTia.Domain.Models.BaseModels;
+using JalriTia.Domain.Models.Entities;
 
 namespace JalriTia.Stubs;
 
@@ -58,13 +60,14 @@ public class CommentEndpoints : IEndpointGroup
                 if (store.FindPublishedChapter(body.ChapterId) is not (var chapter, _, var title))
                     return Reply.Fail("This chapter does not exist or is not published.", StatusCodes.Status404NotFound);
                 var paragraphIndex = body.ParagraphIndex;
-                long? threadId = null;
+                long? threadId = null, repliedToUserId = null;
                 if (body.ParentCommentId is { } parentId)
                 {
                     var parent = store.Comments.FirstOrDefault(c => c.Id == parentId && c.ChapterId == chapter.Id && !c.IsDeleted);
                     if (parent is null)
                         return Reply.Fail("The comment you are replying to is gone.", StatusCodes.Status404NotFound);
                     threadId = parent.ParentCommentId ?? parent.Id;
+                    repliedToUserId = parent.UserId;
                     paragraphIndex = store.Comments.First(c => c.Id == threadId).ParagraphIndex;
                 }
                 else if (paragraphIndex is { } index && (index < 0 || index >= chapter.Paragraphs.Count))
@@ -76,6 +79,10 @@ public class CommentEndpoints : IEndpointGroup
                     UserId = caller.UserId, Text = text, CreatedAtUtc = DateTime.UtcNow,
                 };
                 store.Comments.Add(comment);
+                if (repliedToUserId is { } repliedTo && repliedTo != caller.UserId)
+                    store.AddNotification(repliedTo, NotificationType.CommentReply, chapter.Id, $"{caller.User.UserName} replied to your comment");
+                if (title.AuthorUserId != caller.UserId && title.AuthorUserId != repliedToUserId)
+                    store.AddNotification(title.AuthorUserId, NotificationType.NewCommentOnYourChapter, chapter.Id, $"{caller.User.UserName} commented on {title.Name}: chapter {chapter.Index}");
                 return Reply.Ok(Fill(new CommentVm(), comment, title, caller, store), "Comment posted");
             }
         });

@@ -1,5 +1,6 @@
 using Xunit;
 using JalriTia.Client.ViewModels;
+using JalriTia.Domain.Dtos.ContentDtos;
 using JalriTia.Domain.Models.Entities;
 using JalriTia.Tests.Reader;
 
@@ -29,6 +30,35 @@ public class NotificationsTests
         await notifications.MarkAllReadCommand.ExecuteAsync(null);
         Assert.All(notifications.Notifications, n => Assert.True(n.IsRead));
         Assert.Equal(0, (await reader.Stubs.Api.GetUnreadNotificationCountAsync(token)).Response.Count);
+    }
+
+    [Fact]
+    public async Task AReplyNotifiesTheFirstCommenterAndACommentTheTitlesAuthorButNobodyOfTheirOwnPosts()
+    {
+        await using var reader = await ReaderHarness.StartAsync("ngozi_reads");
+        var chidi = reader.Stubs.NewDevice("chidi_reads");
+        var author = reader.Stubs.NewDevice("tunde_writes");
+        await chidi.Auth.SignInAsync();
+        await author.Auth.SignInAsync();
+        var comments = reader.NewComments();
+        comments.ApplyQueryAttributes(new Dictionary<string, object> { ["chapterId"] = 1001L });
+        await ReaderHarness.Until(() => !comments.IsBusy);
+        comments.NewCommentText = "Who owns the chest?";
+        await comments.PostCommentCommand.ExecuteAsync(null);
+        var threadId = comments.Threads.Single().Id;
+
+        await reader.Stubs.Api.PostCommentAsync(new PostCommentViewModel { ChapterId = 1001, ParentCommentId = threadId, Text = "The salt merchant." }, chidi.Auth.CurrentSession!.AccessToken);
+        await reader.Stubs.Api.PostCommentAsync(new PostCommentViewModel { ChapterId = 1001, ParentCommentId = threadId, Text = "Thanks for reading!" }, author.Auth.CurrentSession!.AccessToken);
+        comments.StartReplyCommand.Execute(comments.Threads.Single());
+        comments.NewCommentText = "Thank you both.";
+        await comments.PostCommentCommand.ExecuteAsync(null);
+        var notifications = new NotificationsViewModel(reader.Stubs.Api, reader.Device.Auth, reader.Navigation);
+        await notifications.LoadNotificationsCommand.ExecuteAsync(null);
+
+        Assert.Equal(["tunde_writes replied to your comment", "chidi_reads replied to your comment"], notifications.Notifications.Select(n => n.Message));
+        Assert.All(notifications.Notifications, n => Assert.Equal(("CommentReply", 1001L, "The Salt Road"), (n.Type, n.ChapterId, n.MediaTitle)));
+        Assert.Equal(["ngozi_reads commented on The Salt Road: chapter 1", "chidi_reads commented on The Salt Road: chapter 1", "ngozi_reads commented on The Salt Road: chapter 1"],
+            (await reader.Stubs.Api.ListNotificationsAsync(author.Auth.CurrentSession.AccessToken)).Response!.Select(n => n.Message));
     }
 
     [Fact]
