@@ -211,4 +211,10 @@ public class StubEntitlement
     public EntitlementSource AcquiredVia { get; set; }
     public DateTime AcquiredAt { get; set; }
     public long? BulkUnlockGroupId { get; set; }
+
+    /// <summary>Seed only: dates the acquisition this many days before the stand-in started.</summary>
+    public double DaysAgo
+    {
+        set => AcquiredAt = DateTime.UtcNow.AddDays(-value);
+    }
 }
