@@ -452,6 +452,8 @@ public partial class ReaderViewModel : BaseViewModel, IQueryAttributable, IDispo
                 EditionFormat.Serialized,
                 new Progress<(int Downloaded, int Total)>(progress =>
                 {
+                    // Progress<T> posts its reports, so one may arrive after the outcome below is set.
+                    if (!IsBulkActionBusy) return;
                     BulkActionStatusText = progress.Total == 0
                         ? "Every chapter is already downloaded."
                         : $"Downloading {progress.Downloaded} of {progress.Total}…";
