@@ -406,6 +406,7 @@ public partial class ReaderViewModel : BaseViewModel, IQueryAttributable, IDispo
             if (!success)
             {
                 ErrorMessage = errorMessage ?? "Could not unlock the remaining chapters.";
+                BulkActionStatusText = null;
                 return;
             }
 
