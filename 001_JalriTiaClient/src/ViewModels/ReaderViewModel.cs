@@ -406,6 +406,7 @@ public partial class ReaderViewModel : BaseViewModel, IQueryAttributable, IDispo
             if (!success)
             {
                 ErrorMessage = errorMessage ?? "Could not unlock the remaining chapters.";
+                BulkActionStatusText = null;
                 return;
             }
 
@@ -452,6 +453,8 @@ public partial class ReaderViewModel : BaseViewModel, IQueryAttributable, IDispo
                 EditionFormat.Serialized,
                 new Progress<(int Downloaded, int Total)>(progress =>
                 {
+                    // Progress<T> posts its reports, so one may arrive after the outcome below is set.
+                    if (!IsBulkActionBusy) return;
                     BulkActionStatusText = progress.Total == 0
                         ? "Every chapter is already downloaded."
                         : $"Downloading {progress.Downloaded} of {progress.Total}…";
