@@ -107,6 +107,8 @@ public partial class ShellViewModel : ObservableObject
         _navigation.Navigated -= OnNavigated;
         _profile.SignedOut -= ShowSignIn;
         _profile.PropertyChanged -= OnProfilePropertyChanged;
+        // Detaches the section view so it lets go of its shared view model before the window closes.
+        CurrentView = null;
 
         if (Avalonia.Application.Current?.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
         {
