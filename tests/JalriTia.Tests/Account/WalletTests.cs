@@ -59,7 +59,8 @@ public class WalletTests
 
         lock (harness.Store.Gate)
             harness.Store.CompletePayment(payment);
-        await ReaderHarness.Until(() => wallet.IsCompletedResult);
+        // The poll reloads the balance and the history just after it shows the completed result.
+        await ReaderHarness.Until(() => wallet.IsCompletedResult && wallet.Transactions.FirstOrDefault()?.TxnType == "CoinPurchase");
 
         Assert.Equal((int?)5040, wallet.Balance);
         Assert.Equal(("CoinPurchase", 5000), (wallet.Transactions[0].TxnType, wallet.Transactions[0].CoinAmount));

@@ -26,7 +26,8 @@ public class BuyEditionTests
 
         lock (page.Stubs.Server.Store.Gate)
             page.Stubs.Server.Store.CompletePayment(payment);
-        await Until(() => vm.IsCompletedResult);
+        // The poll adds the edition to the library just after it shows the completed result.
+        await Until(() => vm.IsCompletedResult && page.Library.GetAllAsync().Result.Count == 1);
 
         var owned = (await page.Stubs.Api.GetMyEntitlementsAsync(page.Device.Auth.CurrentSession!.AccessToken)).Response!;
         Assert.Contains(owned, e => e.EditionId == 108 && e.OwnsWholeEdition);
