@@ -221,6 +221,8 @@ public partial class AudiobookPlayerViewModel : BaseViewModel, IQueryAttributabl
             return;
         }
 
+        Position = TimeSpan.Zero;
+        Duration = TimeSpan.Zero;
         if (IsLocked)
         {
             AudioSourceUri = null;
@@ -252,8 +254,6 @@ public partial class AudiobookPlayerViewModel : BaseViewModel, IQueryAttributabl
             OfflineExpiresAtUtc = localEntry?.OfflineExpiresAtUtc,
         });
 
-        Position = TimeSpan.Zero;
-        Duration = TimeSpan.Zero;
         AudioSourceUri = audio.AudioBytes is { } bytes
             ? await WriteOfflineAudioAsync(bytes, audio.MimeType)
             : new Uri(audio.StreamUrl!, UriKind.Absolute);

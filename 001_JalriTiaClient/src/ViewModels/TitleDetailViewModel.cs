@@ -521,12 +521,24 @@ public partial class TitleDetailViewModel(
     {
         if (string.IsNullOrEmpty(_slug)) return;
 
-        // Only TitleDetails is replaced. Through OnTitleDetailsChanged this rebuilds the edition
-        // sections and raises the title-level flags.
+        // TitleDetails is replaced, which through OnTitleDetailsChanged rebuilds the edition
+        // sections and raises the title-level flags; the owned editions are re-read as LoadAsync
+        // does, so StartReadingAsync opens an edition just granted or paid for.
         GetTitleDetailsResponseDto detailsResult = await _api.GetTitleDetailsAsync(_slug);
         if (detailsResult.ResponseCode == "00" && detailsResult.Response is not null)
         {
             TitleDetails = detailsResult.Response;
+        }
+
+        string? accessToken = await _authSession.GetValidAccessTokenAsync();
+        if (accessToken is null) return;
+        GetMyEntitlementsResponseDto entitlementsResult = await _api.GetMyEntitlementsAsync(accessToken);
+        if (entitlementsResult.ResponseCode == "00" && entitlementsResult.Response is not null)
+        {
+            _ownedWholeEditionIds = entitlementsResult.Response
+                .Where(e => e.OwnsWholeEdition)
+                .Select(e => e.EditionId)
+                .ToHashSet();
         }
     }
 

@@ -74,6 +74,8 @@ public partial class AudiobookPlayerView : UserControl
         if (_viewModel is null) return;
 
         SetupPlayer();
+        // A model shown again (back from its comments) already holds its source: load it here.
+        PlayCurrentSource();
         _viewModel.PlayRequested += OnPlayRequested;
         _viewModel.PauseRequested += OnPauseRequested;
         _viewModel.SeekRequested += OnSeekRequested;
@@ -154,6 +156,8 @@ public partial class AudiobookPlayerView : UserControl
         try
         {
             using var media = new Media(_libVlc, uri);
+            // Resumes a source shown again at the model's position; a new chapter's is zero.
+            media.AddOption(FormattableString.Invariant($":start-time={_viewModel!.Position.TotalSeconds}"));
             _mediaPlayer.Play(media);
         }
         catch (Exception ex)

@@ -62,6 +62,8 @@ public partial class SubscriptionView : UserControl
         {
             if (_viewModel.IsResultOpen)
             {
+                // Raised again on each change of result state: the dialog already open shows the new state.
+                if (_resultDialog != null) return;
                 if (TopLevel.GetTopLevel(this) is Window parent)
                 {
                     _resultDialog = new SubscriptionResultDialog { DataContext = _viewModel };

@@ -60,6 +60,8 @@ public partial class WalletView : UserControl
         {
             if (_viewModel.IsResultOpen)
             {
+                // Raised again on each change of result state: the dialog already open shows the new state.
+                if (_resultDialog != null) return;
                 var mainWindow = TopLevel.GetTopLevel(this) as Window;
                 if (mainWindow != null)
                 {

@@ -70,10 +70,12 @@ public class AudiobookPlayerTests
         await using var stubs = await RunningStubs.StartAsync();
         using var app = await ReadingDevice.SignInAsync(stubs);
         using var player = await OpenAsync(app, 1005, 1);
+        player.Position = player.Duration = TimeSpan.FromSeconds(20);
 
         await player.GoToNextChapterAsync();
 
         Assert.Equal((1006L, true, 25m, 40), (player.ChapterId, player.IsLocked, player.UnlockPrice, player.CoinBalance));
+        Assert.Equal(("0:00", "0:00"), (player.PositionText, player.DurationText));
         Assert.Null(player.AudioSourceUri);
         var refused = await Player.GetAsync((await app.Reading.GetAudioAsync(1006)).StreamUrl, TestContext.Current.CancellationToken);
         Assert.Equal(HttpStatusCode.Forbidden, refused.StatusCode);

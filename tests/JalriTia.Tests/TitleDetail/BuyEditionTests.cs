@@ -35,7 +35,7 @@ public class BuyEditionTests
     }
 
     [Fact]
-    public async Task AFreeEditionIsGrantedAtOnceWithoutCheckout()
+    public async Task AFreeEditionIsGrantedAtOnceWithoutCheckoutAndThenOpensInTheReader()
     {
         await using var page = await OpenAsync("a-quiet-inventory");
 
@@ -45,6 +45,12 @@ public class BuyEditionTests
         Assert.Empty(page.Browser.Opened);
         Assert.Contains(page.Stubs.Server.Store.Entitlements, e => e.UserId == page.UserId && e.EditionId == 115 && e.ChapterId == null);
         Assert.Equal(1037L, (await page.Library.GetAllAsync()).Single().ChapterId);
+
+        page.ViewModel.CloseResultCommand.Execute(null);
+        await page.ViewModel.StartReadingCommand.ExecuteAsync(null);
+
+        Assert.Equal(("reader", 1037L), (page.Navigation.Visits.Single().Route, page.Navigation.Visits[0].Parameters!["chapterId"]));
+        Assert.False(page.ViewModel.IsFreeGrantedResult);
     }
 
     [Fact]
