@@ -11,7 +11,8 @@ namespace JalriTia.PC.Views;
 
 public partial class DiscoverView : UserControl
 {
-    private static Control BuildGenreGroup()
+    /// <summary>One group of a genre drawer (Discover's and Explore's): its parent genre as a header, then its children as chips.</summary>
+    internal static Control BuildGenreGroup()
     {
         var panel = new StackPanel
         {
@@ -55,10 +56,10 @@ public partial class DiscoverView : UserControl
 
     private static Binding CreateSelectGenreCommandBinding()
     {
-        // The page's own view model: a name lookup (ElementName) finds no name scope in a code-built template.
+        // The view model of the page the drawer sits in: a name lookup (ElementName) finds no name scope in a code-built template.
         return new Binding("DataContext.SelectGenreCommand")
         {
-            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(DiscoverView) }
+            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) }
         };
     }
 }
