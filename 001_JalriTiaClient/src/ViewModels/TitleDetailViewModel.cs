@@ -360,15 +360,7 @@ public partial class TitleDetailViewModel(
                     IsWishlisted = wishlistResult.Response.Any(t => t.Id == TitleDetails.Id);
                 }
 
-                GetMyEntitlementsResponseDto entitlementsResult = await _api.GetMyEntitlementsAsync(accessToken);
-                if (entitlementsResult.ResponseCode == "00"
-                    && entitlementsResult.Response is not null)
-                {
-                    _ownedWholeEditionIds = entitlementsResult.Response
-                        .Where(e => e.OwnsWholeEdition)
-                        .Select(e => e.EditionId)
-                        .ToHashSet();
-                }
+                await LoadOwnedEditionsAsync(accessToken);
 
                 GetMyReadingProgressResponseDto progressResult = await _api.GetMyReadingProgressAsync(accessToken);
                 if (progressResult.ResponseCode == "00"
@@ -522,8 +514,8 @@ public partial class TitleDetailViewModel(
         if (string.IsNullOrEmpty(_slug)) return;
 
         // TitleDetails is replaced, which through OnTitleDetailsChanged rebuilds the edition
-        // sections and raises the title-level flags; the owned editions are re-read as LoadAsync
-        // does, so StartReadingAsync opens an edition just granted or paid for.
+        // sections and raises the title-level flags; the owned editions are re-read, so
+        // StartReadingAsync opens an edition just granted or paid for.
         GetTitleDetailsResponseDto detailsResult = await _api.GetTitleDetailsAsync(_slug);
         if (detailsResult.ResponseCode == "00" && detailsResult.Response is not null)
         {
@@ -531,9 +523,14 @@ public partial class TitleDetailViewModel(
         }
 
         string? accessToken = await _authSession.GetValidAccessTokenAsync();
-        if (accessToken is null) return;
+        if (accessToken is not null) await LoadOwnedEditionsAsync(accessToken);
+    }
+
+    private async Task LoadOwnedEditionsAsync(string accessToken)
+    {
         GetMyEntitlementsResponseDto entitlementsResult = await _api.GetMyEntitlementsAsync(accessToken);
-        if (entitlementsResult.ResponseCode == "00" && entitlementsResult.Response is not null)
+        if (entitlementsResult.ResponseCode == "00"
+            && entitlementsResult.Response is not null)
         {
             _ownedWholeEditionIds = entitlementsResult.Response
                 .Where(e => e.OwnsWholeEdition)
