@@ -1,7 +1,8 @@
 /*
  * Connects the audiobook view model to a LibVLC media player. When a view model becomes the data
- * context, the view builds a fresh player, passes the model's play, pause and seek requests to it,
- * and restarts playback whenever the source URI changes. Player events are posted to the UI
+ * context, the view builds a fresh player that takes over the model's source, position, speed and
+ * paused state, passes the model's play, pause and seek requests to it, and restarts playback
+ * whenever the source URI changes. Player events are posted to the UI
  * dispatcher before they update position, duration or play state, and reaching the end asks the
  * model to advance a chapter. The native core is initialized once for the whole process, while
  * each instance owns its own LibVLC and MediaPlayer and disposes them on unload or on a context
@@ -74,8 +75,9 @@ public partial class AudiobookPlayerView : UserControl
         if (_viewModel is null) return;
 
         SetupPlayer();
-        // A model shown again (back from its comments) already holds its source: load it here.
-        PlayCurrentSource();
+        // A model shown again (back from its comments) already holds its source: load it here,
+        // paused if the listener left it paused.
+        PlayCurrentSource(startPaused: !_viewModel.IsPlaying);
         _viewModel.PlayRequested += OnPlayRequested;
         _viewModel.PauseRequested += OnPauseRequested;
         _viewModel.SeekRequested += OnSeekRequested;
@@ -146,7 +148,7 @@ public partial class AudiobookPlayerView : UserControl
         }
     }
 
-    private void PlayCurrentSource()
+    private void PlayCurrentSource(bool startPaused = false)
     {
         if (_libVlc is null || _mediaPlayer is null) return;
         var uri = _viewModel?.AudioSourceUri;
@@ -158,7 +160,10 @@ public partial class AudiobookPlayerView : UserControl
             using var media = new Media(_libVlc, uri);
             // Resumes a source shown again at the model's position; a new chapter's is zero.
             media.AddOption(FormattableString.Invariant($":start-time={_viewModel!.Position.TotalSeconds}"));
+            if (startPaused) media.AddOption(":start-paused");
             _mediaPlayer.Play(media);
+            // A player built for a model shown again takes over the speed the listener chose.
+            _mediaPlayer.SetRate((float)_viewModel.CurrentSpeed);
         }
         catch (Exception ex)
         {
