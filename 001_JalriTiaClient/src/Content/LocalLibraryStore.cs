@@ -24,14 +24,30 @@ public class LocalLibraryStore : ILocalLibraryStore
 
     public async Task<IReadOnlyList<LocalLibraryEntry>> GetAllAsync()
     {
-        var entries = await LoadAsync();
-        return entries.OrderByDescending(e => e.LastTouchedAtUtc).ToList();
+        await _lock.WaitAsync();
+        try
+        {
+            var entries = await LoadAsync();
+            return entries.OrderByDescending(e => e.LastTouchedAtUtc).ToList();
+        }
+        finally
+        {
+            _lock.Release();
+        }
     }
 
     public async Task<LocalLibraryEntry?> GetAsync(long chapterId)
     {
-        var entries = await LoadAsync();
-        return entries.FirstOrDefault(e => e.ChapterId == chapterId);
+        await _lock.WaitAsync();
+        try
+        {
+            var entries = await LoadAsync();
+            return entries.FirstOrDefault(e => e.ChapterId == chapterId);
+        }
+        finally
+        {
+            _lock.Release();
+        }
     }
 
     public async Task UpsertAsync(LocalLibraryEntry entry)
@@ -153,6 +169,11 @@ public class LocalLibraryStore : ILocalLibraryStore
 
             var json = await File.ReadAllTextAsync(_indexPath);
             _cache = JsonSerializer.Deserialize<List<LocalLibraryEntry>>(json) ?? [];
+        }
+        catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
+        {
+            Log.Error(ex, "LocalLibraryStore.LoadAsync could not read the library index");
+            throw;
         }
         catch (Exception ex)
         {
