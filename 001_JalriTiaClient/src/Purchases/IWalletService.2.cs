@@ -20,16 +20,16 @@ public interface IWalletService
     /// Unlocks a single chapter by spending the member's coin balance. Returns the coins
     /// spent, the remaining balance and an error message on failure.
     /// </summary>
-    Task<(bool Success, int CoinsSpent, int NewBalance, string? ErrorMessage)> UnlockChapterWithCoinsAsync(long chapterId);
+    Task<(bool Success, int CoinsDebited, int NewBalance, string? Message)> UnlockChapterWithCoinsAsync(long chapterId);
 
     /// <summary>
     /// Bulk-unlocks the chapters of <paramref name="editionId"/>, or just
     /// <paramref name="chapterIds"/> when given. Returns the number unlocked, the coins spent,
     /// the remaining balance and an error message on failure.
     /// </summary>
-    Task<(bool Success, int ChaptersUnlocked, int CoinsSpent, int NewBalance, string? ErrorMessage)> BulkUnlockChaptersWithCoinsAsync(long editionId, List<long>? chapterIds = null);
+    Task<(bool Success, int ChaptersUnlocked, int CoinsDebited, int NewBalance, string? Message)> BulkUnlockChaptersWithCoinsAsync(long editionId, List<long>? chapterIds = null);
 
     Task<string?> GetPaymentStatusAsync(string txRef);
 
-    Task<(List<TransactionVm>? Items, bool HasNext)> ListTransactionsAsync(int page, int pageSize);
+    Task<(List<TransactionVm>? Items, bool HasMore)> ListTransactionsAsync(int page, int pageSize);
 }

@@ -209,7 +209,7 @@ public class WalletService : IWalletService
 
     /// <summary>A page of the current user's wallet transactions, or null if
     /// the user isn't signed in or the API call failed.</summary>
-    public async Task<(List<TransactionVm>? Items, bool HasNext)> ListTransactionsAsync(int page, int pageSize)
+    public async Task<(List<TransactionVm>? Items, bool HasMore)> ListTransactionsAsync(int page, int pageSize)
     {
         var accessToken = await _authSession.GetValidAccessTokenAsync();
         if (accessToken == null) return (null, false);
@@ -228,7 +228,7 @@ public class WalletService : IWalletService
         }
     }
 
-    public async Task<(bool Success, int CoinsSpent, int NewBalance, string? ErrorMessage)> UnlockChapterWithCoinsAsync(long chapterId)
+    public async Task<(bool Success, int CoinsDebited, int NewBalance, string? Message)> UnlockChapterWithCoinsAsync(long chapterId)
     {
         var accessToken = await _authSession.GetValidAccessTokenAsync();
         if (accessToken == null)
@@ -255,7 +255,7 @@ public class WalletService : IWalletService
     /// <summary>
     /// Bulk-unlocks chapters of an edition with coins in one call.
     /// </summary>
-    public async Task<(bool Success, int ChaptersUnlocked, int CoinsSpent, int NewBalance, string? ErrorMessage)> BulkUnlockChaptersWithCoinsAsync(
+    public async Task<(bool Success, int ChaptersUnlocked, int CoinsDebited, int NewBalance, string? Message)> BulkUnlockChaptersWithCoinsAsync(
         long editionId,
         List<long>? chapterIds = null)
     {
