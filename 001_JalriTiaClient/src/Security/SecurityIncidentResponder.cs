@@ -52,8 +52,23 @@ public class SecurityIncidentResponder : ISecurityIncidentResponder
 
         // Wipe the offline content vault, then clear the downloaded flags so
         // the Library screen no longer shows any item as offline-ready.
-        await _vault.WipeAllAsync();
-        await _library.ClearAllDownloadFlagsAsync();
+        try
+        {
+            await _vault.WipeAllAsync();
+        }
+        catch (Exception ex)
+        {
+            Log.Error(ex, "SecurityIncidentResponder: vault wipe failed");
+        }
+
+        try
+        {
+            await _library.ClearAllDownloadFlagsAsync();
+        }
+        catch (Exception ex)
+        {
+            Log.Error(ex, "SecurityIncidentResponder: clearing download flags failed");
+        }
 
         await ReportToApiAsync();
     }
