@@ -1959,12 +1959,13 @@ public class JalriTiaApiClient : IJalriTiaApiClient
 
     private async Task<HttpResponseMessage> SendAuthenticatedAsync(HttpMethod method, string url, string accessToken, object? body = null)
     {
-        // Transient network failures (connection dropped, timeout) and 5xx responses get retried with
-        // a short backoff. 4xx responses are a definitive answer from the server and are NOT retried.
+        // For GET requests, transient network failures (connection dropped, timeout) and 5xx responses get
+        // retried with a short backoff. Other methods are sent once. 4xx responses are a definitive answer
+        // from the server and are NOT retried.
         HttpResponseMessage? lastResponse = null;
         for (var attempt = 1; attempt <= MaxSendAttempts; attempt++)
         {
-            var isLastAttempt = attempt == MaxSendAttempts;
+            var isLastAttempt = attempt == MaxSendAttempts || method != HttpMethod.Get;
 
             using var request = new HttpRequestMessage(method, url);
             await ApplyAuthAsync(request, accessToken);
