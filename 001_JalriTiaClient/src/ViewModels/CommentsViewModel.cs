@@ -242,6 +242,7 @@ public partial class CommentsViewModel : BaseViewModel, IQueryAttributable
         catch (Exception ex)
         {
             Log.Error(ex, "CommentsViewModel.DeleteCommentAsync failed for comment {CommentId}", comment.Id);
+            ErrorMessage = "Could not delete comment. Check your connection.";
         }
     }
 
