@@ -453,6 +453,7 @@ public partial class DiscoverViewModel : BaseViewModel
 
             if (response.ResponseCode != "00" || response.Response is null)
             {
+                if (append) _currentPage--;
                 ErrorMessage = response.ResponseMessage;
                 return;
             }
@@ -474,6 +475,7 @@ public partial class DiscoverViewModel : BaseViewModel
         catch (Exception ex)
         {
             Log.Error(ex, "DiscoverViewModel.FetchTitlesAsync failed");
+            if (append) _currentPage--;
             ErrorMessage = "Could not load titles. Check your connection.";
         }
     }

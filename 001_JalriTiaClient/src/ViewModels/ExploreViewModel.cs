@@ -315,6 +315,7 @@ public partial class ExploreViewModel : BaseViewModel
 
             if (resp.ResponseCode != "00" || resp.Response is null)
             {
+                if (append) _currentPage--;
                 ErrorMessage = resp.ResponseMessage;
                 return;
             }
@@ -330,6 +331,7 @@ public partial class ExploreViewModel : BaseViewModel
         catch (Exception ex)
         {
             Log.Error(ex, "ExploreViewModel.FetchResultsAsync failed");
+            if (append) _currentPage--;
             ErrorMessage = "Could not load results. Check your connection.";
         }
     }

@@ -179,6 +179,19 @@ public sealed class DiscoverExploreTests : IDisposable
         Assert.False(discover.HasMorePages);
     }
 
+    [Fact]
+    public async Task ALoadMoreThatFailsLeavesItsPageToBeLoadedAgain()
+    {
+        var stubs = await RunningStubs.StartAsync();
+        var explore = new ExploreViewModel(stubs.Api, stubs.NewDevice().Auth, new LocalLibraryStore(_libraryRoot.FullName), _navigation);
+        await explore.InitializeAsync();
+        await stubs.DisposeAsync();
+
+        await explore.LoadMoreCommand.ExecuteAsync(null);
+
+        Assert.Equal(("Could not load results. Check your connection.", 20, true), (explore.ErrorMessage, explore.Results.Count, explore.HasMorePages));
+    }
+
     private sealed class RecordingNavigation : INavigationService
     {
         public string? Route { get; private set; }
