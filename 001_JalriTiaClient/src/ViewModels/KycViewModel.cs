@@ -78,7 +78,7 @@ public partial class KycViewModel : BaseViewModel
             Stage = KycStage.Loading;
 
             var token = await _authSession.GetValidAccessTokenAsync();
-            if (token is null) { ErrorMessage = "Please sign in again."; return; }
+            if (token is null) { ErrorMessage = "Please sign in again."; Stage = KycStage.Failed; return; }
             _accessToken = token;
 
             try
@@ -102,6 +102,8 @@ public partial class KycViewModel : BaseViewModel
             {
                 Log.Error(ex, "KycViewModel.InitializeAsync failed");
                 ErrorMessage = "Could not load verification status. Check your connection.";
+                Stage = KycStage.Failed;
+                LastStatus = "connection error";
             }
         });
     }
