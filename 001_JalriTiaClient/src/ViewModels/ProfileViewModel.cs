@@ -255,7 +255,7 @@ public partial class ProfileViewModel : BaseViewModel
 
             var request = new UpdateProfileViewModel
             {
-                FirstName = Profile.UserName,
+                FirstName = Profile.FirstName,
                 Title = Profile.Title,
                 Bio = Profile.Bio,
                 City = Profile.City,
