@@ -171,6 +171,7 @@ public partial class ReaderViewModel : BaseViewModel, IQueryAttributable, IDispo
 
         if (NextChapterId.HasValue)
         {
+            SaveScrollProgress();
             ChapterId = NextChapterId.Value;
             _chapterIndex++;
             await RunBusyAsync(LoadChapterAsync);
@@ -187,6 +188,7 @@ public partial class ReaderViewModel : BaseViewModel, IQueryAttributable, IDispo
 
         if (PreviousChapterId.HasValue)
         {
+            SaveScrollProgress();
             ChapterId = PreviousChapterId.Value;
             _chapterIndex--;
             await RunBusyAsync(LoadChapterAsync);
@@ -450,7 +452,7 @@ public partial class ReaderViewModel : BaseViewModel, IQueryAttributable, IDispo
         {
             var (downloadedCount, failedCount) = await _chapterReading.DownloadWholeBookForOfflineAsync(
                 _editionId,
-                EditionFormat.Serialized,
+                _isSerializedEdition ? EditionFormat.Serialized : EditionFormat.Standalone,
                 new Progress<(int Downloaded, int Total)>(progress =>
                 {
                     // Progress<T> posts its reports, so one may arrive after the outcome below is set.
@@ -494,6 +496,7 @@ public partial class ReaderViewModel : BaseViewModel, IQueryAttributable, IDispo
             return;
         }
 
+        SaveScrollProgress();
         ChapterId = chapter.Id;
         _chapterIndex = chapter.Index;
         await RunBusyAsync(LoadChapterAsync);
@@ -562,6 +565,8 @@ public partial class ReaderViewModel : BaseViewModel, IQueryAttributable, IDispo
             // locked response and the wallet balance for the unlock flow.
             Paragraphs = new ObservableCollection<ReaderParagraphItem>();
             ChapterTitle = result.Content.Title ?? string.Empty;
+            PreviousChapterId = result.Content.PreviousChapterId;
+            NextChapterId = result.Content.NextChapterId;
             WalletBalance = await _wallet.GetBalanceAsync();
             return;
         }
@@ -782,7 +787,7 @@ public partial class ReaderViewModel : BaseViewModel, IQueryAttributable, IDispo
         // Fallback path — responses without FormattedParagraphs only carry ContentText,
         // which is split into paragraphs through IChapterPaginationService.
         var pages = _pagination.Paginate(ChapterId, ChapterTitle, _rawContentText ?? string.Empty, Settings);
-        foreach (var paragraph in pages is { Count: > 0 } ? pages[0].Paragraphs : new List<ChapterParagraphModel>())
+        foreach (var paragraph in pages is { Count: > 0 } ? pages.SelectMany(p => p.Paragraphs) : new List<ChapterParagraphModel>())
         {
             var text = paragraph.Text;
 

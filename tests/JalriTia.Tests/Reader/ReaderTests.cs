@@ -39,7 +39,9 @@ public class ReaderTests
         await ReaderHarness.Until(() => { lock (harness.Store.Gate) return harness.Store.ReadingProgress.Any(p => p.ChapterId == 1001 && p.UserId == harness.UserId); });
         Assert.Equal(1001, (await harness.Library.GetAsync(1001))!.ChapterId);
 
+        reader.ScrollProgressFraction = 0.5;
         await reader.NextChapterCommand.ExecuteAsync(null);
+        await ReaderHarness.Until(() => harness.Library.GetAsync(1001).Result!.ScrollProgressFraction == 0.5);
 
         Assert.Equal(("What the Chest Wanted", (long?)1001, (long?)1003), (reader.ChapterTitle, reader.PreviousChapterId, reader.NextChapterId));
     }
@@ -70,7 +72,7 @@ public class ReaderTests
 
         Assert.Equal((true, (decimal?)20, (int?)0), (reader.IsLocked, reader.PriceToUnlock, reader.WalletBalance));
         Assert.Empty(reader.Paragraphs);
-        Assert.Equal("The Toll at Bilma", reader.ChapterTitle);
+        Assert.Equal(("The Toll at Bilma", (long?)1002, (long?)1004), (reader.ChapterTitle, reader.PreviousChapterId, reader.NextChapterId));
 
         await reader.UnlockCommand.ExecuteAsync(null);
 
