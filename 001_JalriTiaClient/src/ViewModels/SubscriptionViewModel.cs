@@ -549,6 +549,7 @@ public partial class SubscriptionViewModel : BaseViewModel
                 elapsedSeconds += PaymentPollIntervalSeconds;
 
                 var status = await _wallet.GetPaymentStatusAsync(txRef);
+                cancellationToken.ThrowIfCancellationRequested();
                 // Only the exact strings "completed" and "failed" end the loop. Any other status,
                 // including null, keeps it polling.
                 if (status == "completed")

@@ -764,6 +764,7 @@ public partial class TitleDetailViewModel(
             {
                 elapsedSeconds += PaymentPollIntervalSeconds;
                 string status = await _wallet.GetPaymentStatusAsync(txRef);
+                cancellationToken.ThrowIfCancellationRequested();
 
                 // Only the exact strings "completed" and "failed" end the poll early. Any other
                 // status keeps it going until the timeout.

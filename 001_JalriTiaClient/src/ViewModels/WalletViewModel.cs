@@ -164,6 +164,7 @@ public partial class WalletViewModel : BaseViewModel
             {
                 elapsedSeconds += PaymentPollIntervalSeconds;
                 var status = await _wallet.GetPaymentStatusAsync(txRef);
+                cancellationToken.ThrowIfCancellationRequested();
                 if (status == "completed")
                 {
                     ResultState = PurchaseResultState.Completed;
