@@ -104,6 +104,8 @@ public partial class SupportViewModel : BaseViewModel
                     Tickets.Add(ticket);
                 return;
             }
+
+            ErrorMessage = "Could not load your support tickets.";
         }
         catch (Exception ex)
         {
