@@ -594,7 +594,8 @@ public partial class TitleDetailViewModel : BaseViewModel, IQueryAttributable
     /// <summary>
     /// Re-fetches the title by the stored slug and replaces TitleDetails, which rebuilds the
     /// edition groups. A failed reply keeps the old details, and exceptions propagate to the
-    /// caller. Entitlements and reading progress are not re-fetched here.
+    /// caller. Whole-edition entitlements are re-fetched when a token is available; reading
+    /// progress is not.
     /// </summary>
     private async Task RefreshOwnershipAsync()
     {
@@ -605,6 +606,21 @@ public partial class TitleDetailViewModel : BaseViewModel, IQueryAttributable
 
         if (response.ResponseCode == "00" && response.Response is not null)
             TitleDetails = response.Response;
+
+        var token = await _authSession.GetValidAccessTokenAsync();
+
+        if (token is null)
+            return;
+
+        var entitlementsResponse = await _api.GetMyEntitlementsAsync(token);
+
+        if (entitlementsResponse.ResponseCode == "00" && entitlementsResponse.Response is not null)
+        {
+            _ownedWholeEditionIds = entitlementsResponse.Response
+                .Where(e => e.OwnsWholeEdition)
+                .Select(e => e.EditionId)
+                .ToHashSet();
+        }
     }
 
     /// Writes one row to the local library covering the first chapter of the
