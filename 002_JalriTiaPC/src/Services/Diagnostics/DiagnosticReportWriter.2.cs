@@ -68,7 +68,7 @@ public static class DiagnosticReportWriter
         Directory.CreateDirectory(reportDirectory);
         var reportPath = Path.Combine(
             reportDirectory,
-            $"{context.ToLowerInvariant()}-report-{DateTime.UtcNow:yyyyMMdd-HHmmss}.txt");
+            $"{context.ToLowerInvariant()}-report-{DateTime.UtcNow:yyyyMMdd-HHmmss}-{Guid.NewGuid():N}.txt");
 
         var builder = new StringBuilder();
         builder.AppendLine($"JalriTia PC - {context} Report");

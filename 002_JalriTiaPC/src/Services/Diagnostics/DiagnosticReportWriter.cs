@@ -76,7 +76,7 @@ public static class DiagnosticReportWriter
 
         var reportFile = Path.Combine(
             reportsDir,
-            $"{context.ToLowerInvariant()}-report-{DateTime.UtcNow:yyyyMMdd-HHmmss}.txt");
+            $"{context.ToLowerInvariant()}-report-{DateTime.UtcNow:yyyyMMdd-HHmmss}-{Guid.NewGuid():N}.txt");
 
         var builder = new System.Text.StringBuilder();
         builder.AppendLine($"JalriTia PC - {context} Report");
