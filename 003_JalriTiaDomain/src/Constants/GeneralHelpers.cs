@@ -77,7 +77,7 @@ public class GeneralHelpers
     }
 
     public static string TimeSpanToString(TimeSpan dateDifference) =>
-        string.Format("{0:00} hrs, {1:00} mins, {2:00} secs", dateDifference.Hours, dateDifference.Minutes, dateDifference.Seconds);
+        string.Format("{0:00} hrs, {1:00} mins, {2:00} secs", (int)dateDifference.TotalHours, dateDifference.Minutes, dateDifference.Seconds);
     public static TimeSpan StringToTimeSpan(string input)
     {
         var minutes = int.Parse(input);
@@ -144,7 +144,8 @@ public class GeneralHelpers
     {
         if (string.IsNullOrWhiteSpace(ip) || ip == "Unknown"
             || ip.StartsWith("127.") || ip.StartsWith("::1")
-            || ip.StartsWith("192.168.") || ip.StartsWith("10.") || ip.StartsWith("172."))
+            || ip.StartsWith("192.168.") || ip.StartsWith("10.")
+            || (ip.StartsWith("172.") && int.TryParse(ip.Split('.')[1], out var second) && second >= 16 && second <= 31))
             return "Unknown";
 
         try
