@@ -9,7 +9,7 @@ namespace JalriTia.Domain.Helper
     {
         // Common JavaScript injection patterns
         private static readonly Regex JavaScriptInjectionPattern = new Regex(
-            @"(?i)(\bjavascript:|<script|<object|<embed|<applet|<form|<input|<textarea|on\w*=|eval|setTimeout|setInterval)",
+            @"(?i)(\bjavascript:|<script|<object|<embed|<applet|<form|<input|<textarea|on\w*=|\beval\b|setTimeout|setInterval)",
             RegexOptions.IgnoreCase | RegexOptions.Compiled );
 
         public override bool IsValid(object value)
