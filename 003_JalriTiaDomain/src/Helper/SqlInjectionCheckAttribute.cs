@@ -9,7 +9,7 @@ namespace JalriTia.Domain.Helper
     {
         // Common SQL keywords used in injection attacks
         private static readonly Regex SqlInjectionPattern = new Regex(
-            @"(?i)(select|insert|update|delete|drop|alter|grant|revoke|truncate|exec|xp_cmdshell|;|--|/\*|union|or|and|like|between|in|not)",
+            @"(?i)(\b(select|insert|update|delete|drop|alter|grant|revoke|truncate|exec|xp_cmdshell|union|or|and|like|between|in|not)\b|;|--|/\*)",
             RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
         public override bool IsValid(object value)
