@@ -106,7 +106,7 @@ public interface IJalriTiaApiClient
         string accessToken);
 
     /// <summary>
-    /// Uploads a chapter-level illustration image (Phase 20.45) at the author-chosen
+    /// Uploads a chapter-level illustration image at the author-chosen
     /// <paramref name="orderIndex"/> (0..99). Re-uploading at an index already used by an
     /// illustration on the same chapter transactionally soft-deletes the prior one.
     /// </summary>
@@ -124,7 +124,7 @@ public interface IJalriTiaApiClient
 
     Task<GetMyPriceCeilingStatusResponseDto> GetMyPriceCeilingStatusAsync(string accessToken);
 
-    /// <summary>Lists titles preloaded with KDP/IngramSpark ISBNs available for self-claim (Phase 20.5).</summary>
+    /// <summary>Lists titles preloaded with KDP/IngramSpark ISBNs available for self-claim.</summary>
     Task<ListClaimableTitlesResponseDto> ListClaimableTitlesAsync(string accessToken);
 
     Task<RequestTitleClaimResponseDto> RequestTitleClaimAsync(
@@ -137,7 +137,7 @@ public interface IJalriTiaApiClient
         long chapterId, string accessToken);
 
     /// <summary>
-    /// Phase 20.4 — CRUD surface for manual reference popups.
+    /// CRUD surface for manual reference popups.
     /// Distinct route from the AI-generated `/reference-popups` so the UI
     /// can list + author + edit + delete manual rows independently.
     /// </summary>
@@ -154,7 +154,7 @@ public interface IJalriTiaApiClient
         long chapterId, string accessToken);
 
     /// <summary>
-    /// Phase 20.0 step 12 — READER + OWNER. Loads the caller's library's
+    /// READER + OWNER. Loads the caller's library's
     /// standalone editions.
     /// </summary>
     Task<ListMyStandaloneEditionsResponseDto> ListMyStandaloneEditionsAsync(
@@ -367,7 +367,7 @@ public interface IJalriTiaApiClient
     /// <summary>
     /// Adds an edition to the buyer's cart. Backend rejects if already active or if the
     /// edition lives on a non-ThirdPlatform publisher with no eBook format (all-physical
-    /// editions can't ride the credit cart currency — Phase 4A).
+    /// editions can't ride the credit cart currency).
     /// </summary>
     Task<AddToCartResponseDto> AddToCartAsync(
         AddToCartViewModel input, string accessToken);
@@ -456,8 +456,8 @@ public interface IJalriTiaApiClient
         SetPlatformPayoutDestinationViewModel input, string accessToken);
 
     /// <summary>
-    /// Admin-only ad-hoc sweep out of the platform wallet to an external account
-    /// (Phase 20.33). The backend gates destinations against the
+    /// Admin-only ad-hoc sweep out of the platform wallet to an external account.
+    /// The backend gates destinations against the
     /// <c>Platform:ApprovedWithdrawalDestinations</c> allowlist and stamps the
     /// withdrawn row with <c>CounterpartyPayoutDestinationId=NULL</c>.
     /// </summary>
@@ -465,7 +465,7 @@ public interface IJalriTiaApiClient
         AdminWithdrawFromPlatformViewModel input, string accessToken);
 
     /// <summary>
-    /// Step 1 of the author payout-destination OTP flow (Task #41). Triggers a
+    /// Step 1 of the author payout-destination OTP flow. Triggers a
     /// 6-digit code be mailed to the caller's account email. The caller MUST
     /// echo that code on the subsequent <see cref="SetPayoutDestinationAsync"/>
     /// call. Per-user rate-limit: 3 sends per 10 minutes.
@@ -737,7 +737,7 @@ public interface IJalriTiaApiClient
         AdminIsbnRequestByIdViewModel input, string accessToken);
 
     /// <summary>
-    /// Publishes a new standalone version through the Phase 20.0 cascade. The backend
+    /// Publishes a new standalone version through the standalone-version cascade. The backend
     /// picks the matching cascade mode (commercial / MinorRevision / Reissue); the
     /// response carries cascade counts so the caller can show "propagated N comments +
     /// K wiki..." without a follow-up list call.
@@ -752,7 +752,7 @@ public interface IJalriTiaApiClient
         long chapterId, string accessToken);
 
     /// <summary>
-    /// Phase 20.41 — author/editor/admin-only. Extracts structured wiki candidates
+    /// Author/editor/admin-only. Extracts structured wiki candidates
     /// (character / location / power / term) from the edition's chapter corpus using
     /// the configured OpenAI translation provider. Returns nothing-to-extract on
     /// failure rather than throwing — the row form still works for manual-entry

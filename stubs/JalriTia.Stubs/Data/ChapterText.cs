@@ -2,7 +2,7 @@
  * Part of the backend API stand-in: turns a chapter's HTML into the formatted paragraphs the backend
  * keeps (blockType Paragraph or H1-H6; runs with bold, italic, underline, strikethrough, superscript,
  * subscript, link) and back. ToHtml writes <p>…</p> / <hN>…</hN> with no empty blocks and no raw
- * newlines, so the client's HTML fallback numbers paragraphs as the formatted list does (jobs.md §4.2).
+ * newlines, so the client's HTML fallback numbers paragraphs as the formatted list does.
  */
 using System.Net;
 using System.Text;

@@ -1,5 +1,5 @@
 /*
- * Part of the backend API stand-in: the rows its database would hold (shared/jobs.md §4.1), kept in
+ * Part of the backend API stand-in: the rows its database would hold, kept in
  * StubStore's lists. seed.json fills them by these property names (camelCase, enums by name).
  * Missing bytes (covers, pages, illustrations, audio, avatars) are made by PlaceholderMedia when served.
  */

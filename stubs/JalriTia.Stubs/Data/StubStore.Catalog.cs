@@ -1,6 +1,6 @@
 /*
  * Part of the backend API stand-in: what its catalogue computes for the catalog and discovery
- * endpoints (shared/jobs.md §4.1, §4.2; #12-#16, #24-#26). Keeps the title views that GetTitleDetails
+ * endpoints. Keeps the title views that GetTitleDetails
  * records (the Views metric) and derives a title's summary (genre name, formats, lowest price,
  * rating) and its activity under each discovery metric in a window of time:
  * - Popular = entitlements acquired (whole editions and chapter unlocks) plus reading-progress rows;

@@ -1,5 +1,5 @@
 /*
- * Part of the backend API stand-in: the comment rows of its database (shared/jobs.md §4.1) used by
+ * Part of the backend API stand-in: the comment rows of its database used by
  * Endpoints/CommentEndpoints.cs. Replies point at their top-level thread; a deleted comment is kept
  * with IsDeleted and who deleted it.
  */

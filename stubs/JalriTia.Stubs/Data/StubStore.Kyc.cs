@@ -1,6 +1,6 @@
 /*
  * Part of the backend API stand-in, and the stand-in for the KYC provider: verifications opened by
- * StartVerification (shared/jobs.md §4.1 KycVerification). The provider's side of a verification
+ * StartVerification. The provider's side of a verification
  * (what the user did in its widget) stays empty until test code fills it in: the desktop app hosts
  * no widget, so nobody completes one there.
  */

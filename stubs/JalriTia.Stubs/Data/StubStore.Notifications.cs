@@ -1,6 +1,6 @@
 /*
- * Part of the backend API stand-in: the notifications table (shared/jobs.md §4.1 Notification) and the
- * one way rows get into it. The code paths that jobs.md §4.2 names call AddNotification: a reply to a
+ * Part of the backend API stand-in: the notifications table and the
+ * one way rows get into it. The code paths where the backend makes one call AddNotification: a reply to a
  * comment (CommentReply, to the parent's author), a comment on a chapter (NewCommentOnYourChapter, to
  * the title's author) and a chapter edit reaching readers (NewChapterPublished, to the edition's owners
  * and the title's wishlisters; AuthorEndpoints.UpdateChapter).

@@ -1,6 +1,6 @@
 /*
- * Part of the backend API stand-in: the offline packages issued to readers (shared/jobs.md §4.1
- * OfflinePackage), and the media bytes a chapter is served and packaged with: its comic page
+ * Part of the backend API stand-in: the offline packages issued to readers, and the media
+ * bytes a chapter is served and packaged with: its comic page
  * images and its audio, or PlaceholderMedia where the seed has none.
  */
 using JalriTia.Domain.Models.Entities;

@@ -1,6 +1,6 @@
 /*
- * Part of the backend API stand-in: the card checkout gateway's payments (shared/jobs.md §4.1 Payment,
- * §5). A payment is opened by an Initiate… endpoint and stays pending: the stand-in gateway page
+ * Part of the backend API stand-in: the card checkout gateway's payments.
+ * A payment is opened by an Initiate… endpoint and stays pending: the stand-in gateway page
  * (Endpoints/PaymentEndpoints.cs) takes no money. It ends as failed when the payer cancels on that page
  * or when its checkout session runs past CheckoutLifetime. Only test code calls CompletePayment,
  * which grants what the payment bought; each kind of purchase adds its case there.

@@ -1,5 +1,5 @@
 /*
- * Part of the backend API stand-in: the reading rows of its database (shared/jobs.md §4.1) used by
+ * Part of the backend API stand-in: the reading rows of its database used by
  * Endpoints/ReadingEndpoints.cs: reading progress per (user, chapter) and the readers' own content
  * password locks, plus the lookup of a chapter a reader may open.
  */

@@ -1,5 +1,5 @@
 /*
- * Part of the backend API stand-in: the title reviews of its database (shared/jobs.md §4.1), one per
+ * Part of the backend API stand-in: the title reviews of its database, one per
  * (user, title), used by Endpoints/ReviewEndpoints.cs. A title's ratingAvg is computed from them.
  */
 namespace JalriTia.Stubs;

@@ -1,6 +1,6 @@
 /*
- * Part of the backend API stand-in: the security incidents the app reports (shared/jobs.md §4.1
- * SecurityIncident), recorded by SecurityEndpoints.ReportSecurityIncident.
+ * Part of the backend API stand-in: the security incidents the app reports,
+ * recorded by SecurityEndpoints.ReportSecurityIncident.
  */
 namespace JalriTia.Stubs;
 

@@ -1,5 +1,5 @@
 /*
- * Part of the backend API stand-in: reader and AI subscriptions (shared/jobs.md §4.1 Subscription),
+ * Part of the backend API stand-in: reader and AI subscriptions,
  * their prices, and the purchases the app-store stand-in knows of. Access to a tier runs until the
  * latest AccessUntil of its grants; a new grant extends from max(now, that end).
  * The app-store stand-in answers unpaid: a StubStoreReceipt is only Paid when test code sets it.

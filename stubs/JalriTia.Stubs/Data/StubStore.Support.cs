@@ -1,5 +1,5 @@
 /*
- * Part of the backend API stand-in: support tickets and their attachments (shared/jobs.md §4.1 SupportTicket).
+ * Part of the backend API stand-in: support tickets and their attachments.
  */
 namespace JalriTia.Stubs;
 

@@ -1,6 +1,5 @@
 /*
- * Part of the backend API stand-in: the titles each reader keeps on their wishlist (shared/jobs.md
- * §4.1 WishlistItem).
+ * Part of the backend API stand-in: the titles each reader keeps on their wishlist.
  */
 namespace JalriTia.Stubs;
 

@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's author endpoints under api/ContentAuthoring (shared/jobs.md #67-#70),
+ * Stands in for the backend's author endpoints under api/ContentAuthoring,
  * each limited to the titles the caller owns (another author's title or chapter answers "01" 404):
  * - GET GetMyTitles: the caller's titles, published or not, as TitleSummaryVm;
  * - GET GetTitleDetail/{titleId}: the title with every edition and chapter, unpublished ones included;

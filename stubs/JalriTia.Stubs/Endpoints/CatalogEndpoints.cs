@@ -1,6 +1,6 @@
 /*
- * Stands in for the backend's catalogue endpoints under api/Catalog (shared/jobs.md §2.2 #12-#16,
- * §2.3 R1, rules in §4.2). The bearer is optional except for GetMyEntitlements.
+ * Stands in for the backend's catalogue endpoints under api/Catalog.
+ * The bearer is optional except for GetMyEntitlements.
  * - GET ListGenres: every genre with its computed readsCount (Popular activity of its titles, all time);
  * - GET ListTitles?page&pageSize[&genreId][&searchText][&sortBy][&authorUserId][&publisherId]:
  *   published titles; genreId matches the primary or custom genre; searchText matches name,

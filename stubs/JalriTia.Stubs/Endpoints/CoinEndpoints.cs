@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's coin endpoints under api/Ledger (shared/jobs.md §2.2 #42, #44, #45; §4.2 Wallet):
+ * Stands in for the backend's coin endpoints under api/Ledger:
  * - GET GetMyBalance: the sum of the caller's ledger movements;
  * - POST UnlockWithCoins {chapterId}: "00" with alreadyOwned when the chapter is free or owned;
  *   "01" "Not enough coins" when the balance is below its price; otherwise one ChapterUnlock debit

@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's comment endpoints under api/Comments (shared/jobs.md §2.2 #27-#31; §4.2 Comments):
+ * Stands in for the backend's comment endpoints under api/Comments:
  * - GET ListComments/{chapterId}[?paragraphIndex=n]: the chapter-level threads, or those anchored to
  *   the paragraph; threads newest first, their replies oldest first; deleted comments are left out;
  * - POST PostComment {chapterId, parentCommentId?, paragraphIndex?, text}: a thread, or a reply that

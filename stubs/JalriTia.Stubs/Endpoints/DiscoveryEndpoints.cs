@@ -1,6 +1,6 @@
 /*
- * Stands in for the backend's discovery endpoints under api/Discovery (shared/jobs.md §2.2 #24-#26,
- * rules in §4.2); the bearer is optional and changes nothing. Activity per title comes from
+ * Stands in for the backend's discovery endpoints under api/Discovery; the bearer is optional and changes nothing.
+ * Activity per title comes from
  * StubStore.Activity (Data/StubStore.Catalog.cs).
  * - GET GetDiscoveryTitles?metric&windowDays&take: published titles with activity under the metric
  *   (Popular, Views, Comments) in the trailing windowDays (0 = all time), most first; OldClassics gives

@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's identity-verification endpoints under api/Kyc (shared/jobs.md #63, #64)
+ * Stands in for the backend's identity-verification endpoints under api/Kyc
  * and, behind them, the KYC provider:
  * - POST StartVerification: refused unless the caller's Reader or CreatorPro access is active; opens a
  *   Pending verification and gives its reference with the provider widget's ids;

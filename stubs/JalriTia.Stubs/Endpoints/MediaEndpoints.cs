@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's chapter media under api/Catalog (shared/jobs.md §2.2 #20, #23; §4.2):
+ * Stands in for the backend's chapter media under api/Catalog:
  * - GET GetComicPageImage/{chapterId}/{pageIndex}: the page image bytes; 403 when the chapter is
  *   locked for the caller, 404 for an unknown chapter or page;
  * - GET GetChapterAudio/{chapterId}?access_token=<JWT>: the chapter's audio, the token taken from the

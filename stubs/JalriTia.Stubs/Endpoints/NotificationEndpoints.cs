@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's notification endpoints under api/Notifications (shared/jobs.md #36-#39):
+ * Stands in for the backend's notification endpoints under api/Notifications:
  * - GET ListNotifications: the caller's notifications, newest first;
  * - GET GetUnreadCount: how many of them are unread;
  * - POST MarkAsRead {notificationId}: marks one of the caller's own as read (another user's is refused);

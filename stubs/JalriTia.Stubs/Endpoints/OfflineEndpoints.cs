@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's offline packages under api/OfflinePackage (shared/jobs.md §2.2 #40, #41; §4.3):
+ * Stands in for the backend's offline packages under api/OfflinePackage:
  * - POST IssueOfflinePackage/{chapterId}: refused when the chapter is locked for the caller or the
  *   caller's session has no device key (RegisterDevicePublicKey). Otherwise a fresh 32-byte content
  *   key K, wrapped with RSA-OAEP-SHA256 to the session's key, and the chapter's text (hex), comic pages

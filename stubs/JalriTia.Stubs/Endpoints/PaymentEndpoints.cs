@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's book checkout under api/Payments (shared/jobs.md §2.2 #48, #50; §4.2) and
+ * Stands in for the backend's book checkout under api/Payments and
  * for the card checkout gateway's hosted page (§5):
  * - POST api/Payments/InitiateBookPurchase {currency, editionId}: an edition already owned whole, or a
  *   free one, is granted at once (alreadyGranted); a paid Standalone or BookSet edition opens a pending

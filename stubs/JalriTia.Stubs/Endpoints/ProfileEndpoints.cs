@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's profile and account endpoints under api/UserManagement (shared/jobs.md #6-#11):
+ * Stands in for the backend's profile and account endpoints under api/UserManagement:
  * - GET GetMyProfile: the caller's profile fields, KYC flag, whether an avatar is stored, and stats
  *   (completedOrders = editions bought with money, averageRating and totalReviews = the user's own reviews);
  * - POST UpdateProfile: stores the profile fields; firstName is not stored (the app sends its user

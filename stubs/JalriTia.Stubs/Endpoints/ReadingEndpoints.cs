@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's reading endpoints (shared/jobs.md §2.2 #17, #19, #21, #22, #59-#62):
+ * Stands in for the backend's reading endpoints:
  * - GET api/Catalog/GetChapterContent/{chapterId}: lock state and price; the chapter's neighbours in
  *   its edition; for a readable chapter its formatted paragraphs, their plain text, the HTML (<p>/<hN>
  *   blocks, so the client's HTML fallback numbers paragraphs as the formatted list does), the note and

@@ -1,6 +1,6 @@
 /*
- * Stands in for the backend's title review endpoints under api/TitleReview (shared/jobs.md §2.2 #32-#35;
- * §4.2 Reviews). One review per (user, title); a title's ratingAvg is StubStore.RatingAvg over them.
+ * Stands in for the backend's title review endpoints under api/TitleReview.
+ * One review per (user, title); a title's ratingAvg is StubStore.RatingAvg over them.
  * - POST SubmitTitleReview {titleId, rating 1-5, reviewText?}: adds or replaces the caller's review;
  * - GET GetMyTitleReview/{titleId}: the caller's review, "01" when there is none;
  * - POST DeleteTitleReview/{titleId}: removes it; removing none is also "00";

@@ -1,6 +1,6 @@
 /*
- * Stands in for the backend's POST api/SecurityIncident/ReportSecurityIncident {platform, detail}
- * (shared/jobs.md #71): records the incident against the caller and the session of the token, and
+ * Stands in for the backend's POST api/SecurityIncident/ReportSecurityIncident {platform, detail}:
+ * records the incident against the caller and the session of the token, and
  * answers its id. The platform is required, as the DTO's [Required] says.
  */
 using JalriTia.Domain.Dtos.AccountabilityDtos;

@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's session endpoints under api/UserManagement (shared/jobs.md §2.2 #1-#5, §3):
+ * Stands in for the backend's session endpoints under api/UserManagement:
  * - POST LoginUsing3rdParty: the bearer is a B2C access token; finds the user of that identity, or
  *   creates a Reader for a new one, opens a session for the body's deviceIdentifier, returns the token pair;
  * - POST Refresh {refreshToken}: a new access token for the same session, with the user's current roles;

@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's subscription endpoints under api/Subscriptions (shared/jobs.md #51-#55):
+ * Stands in for the backend's subscription endpoints under api/Subscriptions:
  * - GET GetMyStatus: each tier active while its access runs past now, with its end;
  * - POST PurchaseCoinSubscription {tier}: Reader costs the monthly Reader price, BaseAi and HigherAi
  *   their AI price; refused when the balance is below it, else debited and the access extended;

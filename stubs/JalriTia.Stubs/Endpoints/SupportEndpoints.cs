@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's support endpoints under api/Support (shared/jobs.md #65, #66):
+ * Stands in for the backend's support endpoints under api/Support:
  * - POST CreateTicket (multipart subject, body, files): both texts required; at most 8 files of
  *   JPEG, PNG, WebP, GIF or PDF, 22 MB together; the new ticket is Open; gives its id;
  * - GET GetMyTickets: the caller's tickets, newest first.

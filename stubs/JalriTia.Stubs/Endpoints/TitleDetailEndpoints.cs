@@ -1,10 +1,10 @@
 /*
- * Stands in for the backend endpoints around a title's page and its author (shared/jobs.md §2.2, §2.3, §4.2):
- * - GET api/Catalog/GetMyReadingProgress: the caller's reading progress rows, newest first (#18);
- * - api/Wishlist: POST AddItem and RemoveItem {titleId} (idempotent), GET GetMyWishlist (#56-#58);
+ * Stands in for the backend endpoints around a title's page and its author:
+ * - GET api/Catalog/GetMyReadingProgress: the caller's reading progress rows, newest first;
+ * - api/Wishlist: POST AddItem and RemoveItem {titleId} (idempotent), GET GetMyWishlist;
  * - GET api/Catalog/GetEditionCoverImage/{editionId}: the edition's cover, else its title's (R2);
  * - GET api/UserManagement/GetUserAvatar/{userId}: the user's avatar, 404 without one (R3).
- * The reviews the page lists and edits are ReviewEndpoints.cs (issue 8); the catalog reads are CatalogEndpoints.cs.
+ * The reviews the page lists and edits are ReviewEndpoints.cs; the catalog reads are CatalogEndpoints.cs.
  */
 using JalriTia.Domain.Dtos.ContentDtos;
 using JalriTia.Domain.Dtos.WishlistDtos;

@@ -1,5 +1,5 @@
 /*
- * Stands in for the backend's wallet history and coin-purchase endpoints (shared/jobs.md #43, #46, #47):
+ * Stands in for the backend's wallet history and coin-purchase endpoints:
  * - GET api/Ledger/ListMyTransactions?page&pageSize: the caller's ledger movements, newest first, paged;
  * - POST api/Payments/InitiateCoinPurchase {currency, coins}: a pending payment of the coins at ₦1 each
  *   on the checkout gateway stand-in (PaymentEndpoints.cs); completing it credits them as a CoinPurchase;

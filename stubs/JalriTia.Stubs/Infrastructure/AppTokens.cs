@@ -1,5 +1,5 @@
 /*
- * Part of the backend API stand-in: the app's own tokens (shared/jobs.md §3). A sign-in opens a
+ * Part of the backend API stand-in: the app's own tokens. A sign-in opens a
  * session and gives an HS256 access token plus an opaque refresh token. The access token's claim
  * keys are the literal long names the client reads (nameidentifier, name, role) and session_id;
  * its exp equals the expiresAt sent beside it. Refresh keeps the refresh token and issues a new

@@ -5,7 +5,7 @@ using JalriTia.Stubs;
 
 namespace JalriTia.Tests.Account;
 
-/// <summary>Identity verification (J34) through KycViewModel; the provider's side is filled in by test code, as the desktop hosts no widget.</summary>
+/// <summary>Identity verification through KycViewModel; the provider's side is filled in by test code, as the desktop hosts no widget.</summary>
 public class KycTests
 {
     private static async Task<KycViewModel> EligibleKycAsync(AccountHarness harness)

@@ -5,7 +5,7 @@ using JalriTia.Stubs;
 
 namespace JalriTia.Tests.Account;
 
-/// <summary>The profile (J35), becoming an author (J36) and deleting the account (J39) through ProfileViewModel against the stand-ins.</summary>
+/// <summary>The profile, becoming an author and deleting the account through ProfileViewModel against the stand-ins.</summary>
 public class ProfileTests
 {
     private static readonly byte[] Png = PlaceholderMedia.Png(4, 4, 1);

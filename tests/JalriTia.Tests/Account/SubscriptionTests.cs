@@ -6,7 +6,7 @@ using JalriTia.Tests.Reader;
 
 namespace JalriTia.Tests.Account;
 
-/// <summary>Subscription status and prices (J30), subscribing with coins (J31), by checkout (J32) and through the app store (J33) via SubscriptionViewModel.</summary>
+/// <summary>Subscription status and prices, subscribing with coins, by checkout and through the app store via SubscriptionViewModel.</summary>
 public class SubscriptionTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using JalriTia.Stubs;
 
 namespace JalriTia.Tests.Account;
 
-/// <summary>Support (J40) through SupportViewModel against the stand-ins.</summary>
+/// <summary>Support through SupportViewModel against the stand-ins.</summary>
 public class SupportTests
 {
     private static PickedFile File(string name, string type, int bytes = 10) => new() { FileName = name, ContentType = type, Bytes = new byte[bytes] };

@@ -5,7 +5,7 @@ using JalriTia.Tests.Reader;
 
 namespace JalriTia.Tests.Account;
 
-/// <summary>The wallet (J27), buying coins by checkout (J28) and in the app store (J29) through WalletViewModel against the stand-ins.</summary>
+/// <summary>The wallet, buying coins by checkout and in the app store through WalletViewModel against the stand-ins.</summary>
 public class WalletTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using JalriTia.Tests.Reader;
 
 namespace JalriTia.Tests.Author;
 
-/// <summary>The author's titles (J41), a title's chapters (J42) and the chapter quick edit (J43) against the stand-in.</summary>
+/// <summary>The author's titles, a title's chapters and the chapter quick edit against the stand-in.</summary>
 public class AuthorToolsTests
 {
     private static async Task<AuthorQuickEditViewModel> OpenEditorAsync(ReaderHarness author, long chapterId)

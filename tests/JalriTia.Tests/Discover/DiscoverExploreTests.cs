@@ -10,7 +10,7 @@ using JalriTia.Tests.Stubs;
 
 namespace JalriTia.Tests.Discover;
 
-/// <summary>Discover (J04), the genre filter (J05) and Explore (J06) through their view models against the stand-ins.</summary>
+/// <summary>Discover, the genre filter and Explore through their view models against the stand-ins.</summary>
 public sealed class DiscoverExploreTests : IDisposable
 {
     private readonly DirectoryInfo _libraryRoot = Directory.CreateTempSubdirectory("explore-library-");

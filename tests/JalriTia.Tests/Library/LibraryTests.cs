@@ -7,7 +7,7 @@ using JalriTia.Tests.Reader;
 
 namespace JalriTia.Tests.Library;
 
-/// <summary>The library shelf (J25) and restoring purchases into it (J26).</summary>
+/// <summary>The library shelf and restoring purchases into it.</summary>
 public sealed class LibraryTests : IDisposable
 {
     private readonly DirectoryInfo _root = Directory.CreateTempSubdirectory("library-shelf-test-");

@@ -6,7 +6,7 @@ using JalriTia.Tests.Reader;
 
 namespace JalriTia.Tests.Library;
 
-/// <summary>Notifications (J24): listed, opened at their title and marked read.</summary>
+/// <summary>Notifications: listed, opened at their title and marked read.</summary>
 public class NotificationsTests
 {
     [Fact]

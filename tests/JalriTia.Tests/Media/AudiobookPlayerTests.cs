@@ -8,7 +8,7 @@ using JalriTia.Tests.Stubs;
 
 namespace JalriTia.Tests.Media;
 
-/// <summary>Listen to an audiobook chapter (J20), with its unlock (J16) and offline copy (J21, J22).</summary>
+/// <summary>Listen to an audiobook chapter, with its unlock and offline copy.</summary>
 public class AudiobookPlayerTests
 {
     private static readonly HttpClient Player = new();

@@ -4,7 +4,7 @@ using JalriTia.Tests.Stubs;
 
 namespace JalriTia.Tests.Media;
 
-/// <summary>Read a comic chapter (J19), with the locked view and its unlock (J16).</summary>
+/// <summary>Read a comic chapter, with the locked view and its unlock.</summary>
 public class ComicReaderTests
 {
     private static readonly byte[] PngSignature = [0x89, (byte)'P', (byte)'N', (byte)'G'];

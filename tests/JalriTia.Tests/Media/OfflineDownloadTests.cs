@@ -6,7 +6,7 @@ using JalriTia.Tests.Stubs;
 namespace JalriTia.Tests.Media;
 
 /// <summary>
-/// Download for offline use (J21) and read offline (J22): packages the stand-in issues, wrapped to
+/// Download for offline use and read offline: packages the stand-in issues, wrapped to
 /// the device's key, are opened by the client's own vault and codec.
 /// </summary>
 public class OfflineDownloadTests

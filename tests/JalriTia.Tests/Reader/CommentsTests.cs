@@ -4,7 +4,7 @@ using JalriTia.Tests.Stubs;
 
 namespace JalriTia.Tests.Reader;
 
-/// <summary>Comments (J23) reached from the reader's paragraph badge and chapter button, through CommentsViewModel.</summary>
+/// <summary>Comments reached from the reader's paragraph badge and chapter button, through CommentsViewModel.</summary>
 public class CommentsTests
 {
     [Fact]

@@ -8,8 +8,8 @@ using JalriTia.Stubs;
 namespace JalriTia.Tests.Reader;
 
 /// <summary>
-/// The text reader (J14), its settings (J15), unlocking one chapter (J16) or the rest of the edition
-/// (J17), password locks (J18) and the review offered at the last chapter, through ReaderViewModel
+/// The text reader, its settings, unlocking one chapter or the rest of the edition,
+/// password locks and the review offered at the last chapter, through ReaderViewModel
 /// against the stand-ins. One class: the reader keeps its content locks in static, session-wide sets.
 /// </summary>
 public class ReaderTests

@@ -7,7 +7,7 @@ using JalriTia.Tests.Stubs;
 
 namespace JalriTia.Tests.Security;
 
-/// <summary>The screen-capture response (J44): SecurityIncidentResponder wired to the screen protection as App wires it.</summary>
+/// <summary>The screen-capture response: SecurityIncidentResponder wired to the screen protection as App wires it.</summary>
 public sealed class SecurityIncidentTests : IDisposable
 {
     private readonly DirectoryInfo _root = Directory.CreateTempSubdirectory("incident-test-");

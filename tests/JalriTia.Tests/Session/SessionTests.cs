@@ -5,7 +5,7 @@ using JalriTia.Tests.Stubs;
 
 namespace JalriTia.Tests.Session;
 
-/// <summary>Sign in (J01), keep the session (J02), sign out here (J37) and everywhere (J38) against the stand-ins.</summary>
+/// <summary>Sign in, keep the session, sign out here and everywhere against the stand-ins.</summary>
 public class SessionTests
 {
     private static readonly string DeviceKey = Convert.ToBase64String(RSA.Create(2048).ExportSubjectPublicKeyInfo());

@@ -5,7 +5,7 @@ using static JalriTia.Tests.TitleDetail.TitlePage;
 
 namespace JalriTia.Tests.TitleDetail;
 
-/// <summary>Buying an edition (J09): free grants, the checkout stand-in that stays unpaid, and the payment status rules.</summary>
+/// <summary>Buying an edition: free grants, the checkout stand-in that stays unpaid, and the payment status rules.</summary>
 public class BuyEditionTests
 {
     [Fact]

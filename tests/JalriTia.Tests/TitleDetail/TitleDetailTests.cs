@@ -4,7 +4,7 @@ using static JalriTia.Tests.TitleDetail.TitlePage;
 
 namespace JalriTia.Tests.TitleDetail;
 
-/// <summary>The title page (J07, J08, J10, J11, J12) and the author page (J13) against the stand-ins.</summary>
+/// <summary>The title page and the author page against the stand-ins.</summary>
 public class TitleDetailTests
 {
     [Fact]
