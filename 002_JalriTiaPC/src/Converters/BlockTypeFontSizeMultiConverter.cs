@@ -27,6 +27,6 @@ public class BlockTypeFontSizeMultiConverter : IMultiValueConverter
 
         return blockType != null && Multipliers.TryGetValue(blockType, out var m)
             ? baseSize * m
-            : (object)baseSize;
+            : baseSize;
     }
 }

@@ -34,7 +34,7 @@ public class ReaderThemeToBackgroundBrushConverter : IMultiValueConverter
             if (TryParseHex(gradientStart, out var start) && TryParseHex(gradientEnd, out var end))
             {
                 // Vertical top → bottom gradient.
-                var brush = new LinearGradientBrush
+                return new LinearGradientBrush
                 {
                     StartPoint = new RelativePoint(0.0, 0.0, RelativeUnit.Relative),
                     EndPoint = new RelativePoint(0.0, 1.0, RelativeUnit.Relative),
@@ -44,7 +44,6 @@ public class ReaderThemeToBackgroundBrushConverter : IMultiValueConverter
                         new GradientStop(end, 1.0),
                     },
                 };
-                return brush;
             }
             if (TryParseHex(customBackground, out var solid))
             {
@@ -124,7 +123,7 @@ public class GradientPresetBrushConverter : IMultiValueConverter
             ReaderThemeToBackgroundBrushConverter.TryParseHex(end, out var e))
         {
             // Diagonal so the preview reads as a proper gradient swatch.
-            var brush = new LinearGradientBrush
+            return new LinearGradientBrush
             {
                 StartPoint = new RelativePoint(0.0, 0.0, RelativeUnit.Relative),
                 EndPoint = new RelativePoint(1.0, 1.0, RelativeUnit.Relative),
@@ -134,7 +133,6 @@ public class GradientPresetBrushConverter : IMultiValueConverter
                     new GradientStop(e, 1.0),
                 },
             };
-            return brush;
         }
         return new SolidColorBrush(Colors.Transparent, 1.0);
     }
@@ -182,7 +180,7 @@ public class ReviewStarColorConverter : IValueConverter
     public object Convert(object? value, System.Type targetType, object? parameter, CultureInfo culture)
     {
         var rating = value is int i ? i : 0;
-        var threshold = parameter as string is string s && int.TryParse(s, out var t) ? t : 0;
+        var threshold = parameter is string s && int.TryParse(s, out var t) ? t : 0;
         return rating >= threshold ? Filled : Unfilled;
     }
 
@@ -211,7 +209,7 @@ public class SupportTicketStatusColorConverter : IValueConverter
 }
 
 /// <summary>
-/// Turns an EditionMediaId (Int64) and a title into a diagonal cover-gradient brush
+/// Turns a title id (Int64) and a title into a diagonal cover-gradient brush
 /// for cover placeholders, using the shared cover-art gradient rules.
 /// </summary>
 public class TitleGradientBrushConverter : IMultiValueConverter
@@ -220,13 +218,13 @@ public class TitleGradientBrushConverter : IMultiValueConverter
 
     public object Convert(IList<object?> values, System.Type targetType, object? parameter, CultureInfo culture)
     {
-        var editionMediaId = values.Count > 0 && values[0] is long lvId ? lvId : 0L;
-        var coverTitle = values.Count > 1 && values[1] is string lvTitle ? lvTitle : string.Empty;
+        var titleId = values.Count > 0 && values[0] is long id ? id : 0L;
+        var coverTitle = values.Count > 1 && values[1] is string title ? title : string.Empty;
         var (start, end) = JalriTia.Client.Content.BookCoverArt.GradientFor(
-            editionMediaId,
+            titleId,
             coverTitle);
 
-        var brush = new LinearGradientBrush
+        return new LinearGradientBrush
         {
             StartPoint = new RelativePoint(0.0, 0.0, RelativeUnit.Relative),
             EndPoint = new RelativePoint(1.0, 1.0, RelativeUnit.Relative),
@@ -236,7 +234,6 @@ public class TitleGradientBrushConverter : IMultiValueConverter
                 new GradientStop(Color.Parse(end), 1.0),
             },
         };
-        return brush;
     }
 }
 
