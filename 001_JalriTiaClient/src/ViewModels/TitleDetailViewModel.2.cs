@@ -460,17 +460,7 @@ public partial class TitleDetailViewModel : BaseViewModel, IQueryAttributable
                 if (wishlistResponse.ResponseCode == "00" && wishlistResponse.Response is not null)
                     IsWishlisted = wishlistResponse.Response.Any(t => t.Id == TitleDetails.Id);
 
-                var entitlementsResponse = await _api.GetMyEntitlementsAsync(token);
-
-                if (entitlementsResponse.ResponseCode == "00" && entitlementsResponse.Response is not null)
-                {
-                    // Keeps only whole-edition entitlements; the HashSet collapses duplicate
-                    // edition ids.
-                    _ownedWholeEditionIds = entitlementsResponse.Response
-                        .Where(e => e.OwnsWholeEdition)
-                        .Select(e => e.EditionId)
-                        .ToHashSet();
-                }
+                await LoadOwnedEditionsAsync(token);
 
                 var progressResponse = await _api.GetMyReadingProgressAsync(token);
 
@@ -609,13 +599,18 @@ public partial class TitleDetailViewModel : BaseViewModel, IQueryAttributable
 
         var token = await _authSession.GetValidAccessTokenAsync();
 
-        if (token is null)
-            return;
+        if (token is not null)
+            await LoadOwnedEditionsAsync(token);
+    }
 
+    private async Task LoadOwnedEditionsAsync(string token)
+    {
         var entitlementsResponse = await _api.GetMyEntitlementsAsync(token);
 
         if (entitlementsResponse.ResponseCode == "00" && entitlementsResponse.Response is not null)
         {
+            // Keeps only whole-edition entitlements; the HashSet collapses duplicate
+            // edition ids.
             _ownedWholeEditionIds = entitlementsResponse.Response
                 .Where(e => e.OwnsWholeEdition)
                 .Select(e => e.EditionId)
